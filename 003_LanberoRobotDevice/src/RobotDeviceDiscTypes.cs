@@ -1,0 +1,10 @@
+namespace Lanbero.RobotDevice
+{
+    public enum RobotDeviceDiscTypes
+    {
+        CD = 1,
+        DVD = 2,
+        DVD_DL = 3,
+        BD = 4
+    }
+}

@@ -1,0 +1,13 @@
+/*
+ * Internal class whose only member is an empty parameterless constructor.
+ */
+namespace Lanbero.RobotDevice.Primera.SDK3_1
+{
+    class PrimeraMessageFile
+    {
+        public PrimeraMessageFile()
+        {
+
+        }
+    }
+}

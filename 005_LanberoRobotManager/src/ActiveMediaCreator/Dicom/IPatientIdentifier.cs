@@ -1,0 +1,11 @@
+using System;
+
+namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
+{
+    public interface IPatientIdentifier
+    {
+        string PatientsName { get; }
+        string PatientId { get; }
+        DateTime? PatientsBirthDate { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
+{
+    public interface ISeriesIdentifier
+    {
+        IStudyIdentifier StudyIdentifier { get; }
+        string SeriesInstanceUid { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
+{
+    public interface ISopInstanceIdentifier
+    {
+        ISeriesIdentifier SeriesIdentifier { get; }
+        string SopInstanceUid { get; }
+    }
+}

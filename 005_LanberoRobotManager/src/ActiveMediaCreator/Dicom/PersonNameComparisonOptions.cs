@@ -1,0 +1,8 @@
+namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
+{
+    public enum PersonNameComparisonOptions
+    {
+        CaseSensitive,
+        CaseInsensitive
+    }
+}

@@ -1,0 +1,10 @@
+namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
+{
+    public enum MoveType
+    {
+        CompletePatient,
+        AllSeriesOfStudy,
+        AllSopInstancesOfSerie,
+        SingleSopInstance
+    }
+}

@@ -1,0 +1,13 @@
+namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
+{
+    public enum QueryResultSortMode
+    {
+        SortByPatientsName,
+
+        SortByPatientId,
+
+        SortByPatientsBirthdate,
+
+        SortByStudyDate
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanbero.RobotManager.Server.Licensing
+{
+    public enum LicenseState
+    {
+        LicenseNotValid
+    }
+}

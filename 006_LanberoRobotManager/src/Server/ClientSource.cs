@@ -1,0 +1,9 @@
+namespace Lanbero.RobotManager.Server
+{
+    public enum ClientSource
+    {
+        AssignedToAETitle,
+        ReferringPhysician,
+		DefaultClient
+	}
+}

@@ -1,0 +1,8 @@
+namespace Lanbero.RobotManager.Server.Code
+{
+	public enum VersionTypes
+	{
+		DemoVersion = 1,
+		LicensedVersion = 2,
+	}
+}

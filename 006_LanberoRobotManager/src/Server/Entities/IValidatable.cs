@@ -1,0 +1,7 @@
+namespace Lanbero.RobotManager.Server.Entities
+{
+    interface IValidatable
+    {
+        void Validate();
+    }
+}

@@ -1,0 +1,4 @@
+namespace Lanbero.RobotManager.Server
+{
+    public delegate void ServerStateHandler(object sender, ServerStateEventArgs e);    
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Lanbero.RobotManager.Server
+{
+    public interface IDataSource
+    {
+        event EventHandler<DataEventArgs> NewData;
+    }
+}

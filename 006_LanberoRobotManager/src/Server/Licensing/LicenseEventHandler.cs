@@ -1,0 +1,4 @@
+namespace Lanbero.RobotManager.Server.Licensing
+{
+	public delegate void LicenseEventHandler(object sender, LicenseEventArgs e);
+}

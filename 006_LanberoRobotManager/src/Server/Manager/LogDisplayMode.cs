@@ -1,0 +1,10 @@
+namespace Lanbero.RobotManager.Server.Manager
+{
+    public enum LogDisplayMode
+    {
+        All,
+        GroupedByCallingAE,
+        GroupedbyOrder,
+        GroupedByAssociaion
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lanbero.RobotManager.Server
+{
+	public enum PersonNameComparisonOptions
+	{
+		CaseSensitive,
+		CaseInsensitive,
+	}
+}

@@ -1,0 +1,11 @@
+namespace Lanbero.RobotManager.Server
+{
+    public enum ServerState
+    {
+        Created,
+        StartingUp,
+        StartedUp,
+        Shuttingdown,
+        ShutDown
+    }
+}
