@@ -15,6 +15,10 @@ namespace Lanbero.RobotDevice
         Bin4 = 7,
         Bin5 = 8,
         Bin6 = 9,
+
+        // The Primera device's names.
+        BinLeft = LeftBin,
+        BinRight = RightBin,
     }
 
     public interface IDataReader

@@ -845,10 +845,19 @@ namespace Lanbero.RobotDevice
         /// The job status cannot be obtained because the job history information has already been deleted. 
         /// </summary>
         [Lanbero.Library.EnumDescription("Epson Error (OTH000): The job status cannot be obtained because the job history information has already been deleted.")]
-        Epson_OTH000 = 1138
+        Epson_OTH000 = 1138,
 
         // Epson errorcodes. (Like in PP-100 manual)
         #endregion
         //-------------------------------
+
+        // The Primera device's names.
+        ROBOT_ERROR = InProgress_NoInfo,
+
+        [Lanbero.Library.EnumDescription("The robot reported an error for this medium.")]
+        MEDIUM_ERROR = 5,
+
+        [Lanbero.Library.EnumDescription("The robot reported an error, but no information on this job was found.")]
+        MEDIUM_JOB_NOT_FOUND = 6
     }
 }

@@ -112,6 +112,23 @@ namespace Lanbero.RobotDevice
         /// For instance: Waste-ink absorber cleared up, and that's it; we can go on from there with burning next disc now.
         /// </summary>
         [EnumDescription("Failed")]
-        Failed = 185
+        Failed = 185,
+
+        // The same states under the names that the Primera device and the server use.
+        UNDEFINED = None,
+        WAITING_IN_QUEUE = Requested,
+        JOB_COMMITTED_TO_PRIMERA_PLUGIN = Was_Read,
+        WAITING_FOR_BINCHECK = In_Progress,
+        WAITINGFOR_COPYRECORDER = Waiting_For_Roboter,
+        LOADING = Loading_Disc,
+        WRITING_ON_RECORDER = Recording,
+        VERIFYING_ON_RECORDER = Verifying,
+        PRINTING_ON_TRAY = Printing,
+        UNLOADING = Unloading,
+        COMPLETED = Done,
+        Success = Done,
+        ERROR = Error,
+        BurnJobFailed = Error,
+        CreateMediumFailed = Failed
     }
 }

@@ -5,6 +5,9 @@ namespace Lanbero.RobotDevice
         CD = 1,
         DVD = 2,
         DVD_DL = 3,
-        BD = 4
+        BD = 4,
+
+        CDR = CD,
+        BDR = BD
     }
 }

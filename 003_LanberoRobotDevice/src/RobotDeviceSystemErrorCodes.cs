@@ -368,5 +368,14 @@ namespace Lanbero.RobotDevice
         
         [Lanbero.Library.EnumDescription("Primera System Error (42): The robot is not responding.")]
         Primera_42 = 10042,
+
+        // The Primera device's names.
+        NONE = No_Error,
+        UNKNOWN = Primera_Error_Unknown,
+        STATUSFILE_NOT_FOUND = No_Status_File_Found,
+        PRC_APPLICATION_NOT_RUNNING = Primera_Statusfile_Too_Old,
+
+        [Lanbero.Library.EnumDescription("The robot does not report 'System OK'. Check the robot and the Primera software.")]
+        ROBOT_PRC_INTERFACE_ERROR = 16
     }
 }

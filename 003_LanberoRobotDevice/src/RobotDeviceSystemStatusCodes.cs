@@ -13,5 +13,9 @@ namespace Lanbero.RobotDevice
 
         [Lanbero.Library.EnumDescription("System is busy.")]
         Busy = 3,
+
+        // The Primera device's names.
+        IDLE = SystemOK,
+        ERROR = Error
     }
 }

@@ -1,4 +1,3 @@
-using Lanbero.Library.Logging.v1_0;
 
 namespace Lanbero.RobotDevice.Primera
 {

@@ -9,7 +9,6 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Lanbero.Library.Logging.v1_0;
 using log4net;
 
 namespace Lanbero.RobotDevice.Primera.SDK3_26

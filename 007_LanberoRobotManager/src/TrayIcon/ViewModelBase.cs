@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using Lanbero.Library;
 
 namespace Lanbero.RobotManager.TrayIcon {
     /// <summary>

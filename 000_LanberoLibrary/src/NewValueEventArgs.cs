@@ -4,7 +4,7 @@
  */
 using System;
 
-namespace Lanbero.RobotManager.TrayIcon
+namespace Lanbero.Library
 {
     public class NewValueEventArgs<T> : EventArgs
     {
