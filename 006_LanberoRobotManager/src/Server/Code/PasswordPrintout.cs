@@ -99,7 +99,7 @@ namespace Lanbero.RobotManager.Server.Code
             {
                 Canvas canvas = new Canvas();
                 Logger.Debug("Loading PPL with Label-Editor.");
-                Lanbero.LabelEditor.Code.ExternalLabel.LoadLabelFile(thisMedium, ref canvas, labelFile, ResolveDynamicText, true);
+                Lanbero.LabelEditor.Code.ExternalLabel.LoadLabelFile(thisMedium, out canvas, labelFile, ResolveDynamicText, true);
                 try
                 {
                     PrintTicket printTicket = printQueue.DefaultPrintTicket;
