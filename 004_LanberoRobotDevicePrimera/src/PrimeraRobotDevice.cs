@@ -885,7 +885,9 @@ namespace Lanbero.RobotDevice.Primera
         public override void SetHotfolder(String newHotFolder)
         {
             // set a new status path
+            HotFolderPath = newHotFolder;
             StatusFilePath = Path.Combine(newHotFolder, PrimeraStatusPath);
+            StatusFilename = Path.Combine(StatusFilePath, PrimeraStatusFilename);
             // The new status object is built by the same fallback sequence. If both attempts fail,
             // the exception reaches the caller after StatusFilePath has already been changed.
             PrimeraStatus = _CreatePrimeraStatusObject();

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Threading;
+
+namespace Lanbero.RobotDevice.Tests
+{
+    /// <summary>A temporary hot folder with the status files that the burning software keeps.</summary>
+    public sealed class HotFolder : IDisposable
+    {
+        public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hot" + Guid.NewGuid().ToString("N"));
+
+        public HotFolder()
+        {
+            Directory.CreateDirectory(System.IO.Path.Combine(Path, "Status"));
+        }
+
+        public string File(string name)
+        {
+            return System.IO.Path.Combine(Path, name);
+        }
+
+        public void WriteStatus(int sysErrorNumber, string robotStatus, params string[] jobsAndStates)
+        {
+            System.IO.File.WriteAllText(File("Status/SystemStatus.txt"), string.Format(
+                "[System]\r\nSysErrorNumber={0}\r\n[RobotList]\r\nRobot0=PTRobot1\r\n[PTRobot1]\r\nStatusFile=Robot0.txt\r\n", sysErrorNumber));
+            string jobs = "", records = "";
+            for (int i = 0; i < jobsAndStates.Length; i += 2)
+            {
+                jobs += string.Format("Job{0}={1}\r\n", i / 2, jobsAndStates[i]);
+                records += string.Format("[{0}]\r\nCurrentStatus={1}\r\n", jobsAndStates[i], jobsAndStates[i + 1]);
+            }
+            System.IO.File.WriteAllText(File("Status/Robot0.txt"), "[System]\r\nSystemStatus=" + robotStatus +
+                "\r\nSysErrorNumber=0\r\nSystemDrives=1\r\nDriveLocation0=Drive0\r\nDriveState0=0\r\nDiscsInLeftBin=50\r\nDiscsInRightBin=0\r\n[JobList]\r\n" + jobs + records);
+        }
+
+        /// <summary>The device refreshes at most once a second.</summary>
+        public static void Refresh(IRobotDevice device)
+        {
+            Thread.Sleep(1100);
+            device.Refresh();
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Path, true); } catch (IOException) { }
+        }
+    }
+}
