@@ -172,6 +172,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
             queryCollection[DicomTags.InstanceNumber].SetStringValue("");
             queryCollection[DicomTags.SopClassUid].SetStringValue("");
             queryCollection[DicomTags.SopInstanceUid].SetStringValue("");
+            queryCollection[DicomTags.AcquisitionDate].SetStringValue("");
             queryCollection[DicomTags.AcquisitionTime].SetStringValue("");
 
 
@@ -550,12 +551,12 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
             return listOfStudies;
         }
 
-        private static DicomAttributeCollection ReplaceEmptySpecialCharacterSet(DicomAttributeCollection dataSet)
+        private DicomAttributeCollection ReplaceEmptySpecialCharacterSet(DicomAttributeCollection dataSet)
         {
             if (dataSet == null)
                 throw new ArgumentNullException("dataSet");
 
-            string charset = (System.Windows.Application.Current as App).MainViewModel.Configuration.FallBackCharset;
+            string charset = FallBackCharset;
 
             if (string.IsNullOrWhiteSpace(charset))
                 return dataSet;
@@ -638,6 +639,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
 
         public List<StationViewModel> Stations { get; set; }
         public string LocalAE { get; set; }
+        /// <summary>Charset for responses without (0008,0005); the configuration's FallBackCharset.</summary>
+        public string FallBackCharset { get; set; }
 
         private DateTime DelphiNullDate = new DateTime(1899, 12, 30, 0, 0, 0);
         private static ILog Logger = LogManager.GetLogger(typeof(MultiSourceFindScu));

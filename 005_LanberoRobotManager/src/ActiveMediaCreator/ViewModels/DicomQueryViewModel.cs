@@ -97,6 +97,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                     {
                         var scu = new MultiSourceFindScu();
                         scu.LocalAE = Configuration.LocalAETitle;
+                        scu.FallBackCharset = Configuration.FallBackCharset;
                         scu.Stations = Configuration.Stations.Where(s => s.IsQueryTarget).ToList();
 
                         if (scu.Stations.Count < 1)
@@ -114,16 +115,18 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                         {
                             Results = new ObservableCollection<StudyItemViewModel>(results);
                         }));
-                        System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
-                        {
-                            Mouse.OverrideCursor = null;
-                        }));
+                    }
+                    catch (Exception ex)
+                    {
+                        // An exception left on this pool thread would end the program.
+                        OnQueryFailed(null, ex);
                     }
                     finally
                     {
                         IsQueryRunning = false;
                         System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
+                            Mouse.OverrideCursor = null;
                             QueryCommand.RaiseCanExecuteChanged();
                         }));
                     }
@@ -150,7 +153,10 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                     var job = MoveJobViewModel.Create(Configuration.LocalAETitle, source.AETitle, source.Host, source.Port, destinationAeTitle, itemToMove);
                     while (MoveJobManager.Jobs.Count > 24)
                     {
-                        var j = MoveJobManager.Jobs.Last();
+                        // A running job cannot be removed; the oldest one that is not running goes.
+                        var j = MoveJobManager.Jobs.LastOrDefault(x => x.Status != ScuStatus.Running);
+                        if (j == null)
+                            break;
                         MoveJobManager.Jobs.Remove(j);
                     }
                     MoveJobManager.Jobs.Insert(0, job);

@@ -33,7 +33,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
             Func<object, bool> isCompleted = (job) => ((MoveJobViewModel)job).Status == ScuStatus.NotRunning;
 
             Waiting = new ListCollectionView(this);
-            Waiting.Filter = (job) => { return ((MoveJobViewModel)job).Status == 0 && !isCompleted(job); };
+            Waiting.Filter = (job) => { return isCompleted(job); };
             Running = new ListCollectionView(this);
             Running.Filter = (job) => { return isRunning(job); };
 
@@ -59,6 +59,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                         Running.Refresh();
                         Failed.Refresh();
                         Successfull.Refresh();
+                        Canceled.Refresh();
                     }));
                 }
                 else
@@ -67,6 +68,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                     Running.Refresh();
                     Failed.Refresh();
                     Successfull.Refresh();
+                    Canceled.Refresh();
                 }
             }
         }

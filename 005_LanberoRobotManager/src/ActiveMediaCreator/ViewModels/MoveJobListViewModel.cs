@@ -40,7 +40,6 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                             () => {
                                 try
                                 {
-                                    job.Status = ScuStatus.Running;
                                     job.Move();
                                 }
                                 finally
@@ -48,6 +47,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                                     Interlocked.Decrement(ref _NumberOfActiveThreads);
                                 }
                             });
+                        job.Status = ScuStatus.Running;
                         thread.Start();
                     }
 

@@ -88,6 +88,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                     var serie = itemToMove as SeriesItemViewModel;
                     var job = new MoveJobViewModel(localAe, remoteAe, remoteHost, remotePort, destinationAe);
                     job.MoveType = MoveType.AllSopInstancesOfSerie;
+                    // A study-root move below study level names the study too.
+                    job.MoveScu.AddStudyInstanceUid(serie.Study.StudyInstanceUid);
                     job.MoveScu.AddSeriesInstanceUid(serie.SeriesInstanceUid);
                     // serie.Study must be set, because only Patient is checked for null along this
                     // chain.
@@ -104,6 +106,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                         var sopInstance = itemToMove as SopInstanceItemViewModel;
                         var job = new MoveJobViewModel(localAe, remoteAe, remoteHost, remotePort, destinationAe);
                         job.MoveType = MoveType.SingleSopInstance;
+                        job.MoveScu.AddStudyInstanceUid(sopInstance.Series.Study.StudyInstanceUid);
+                        job.MoveScu.AddSeriesInstanceUid(sopInstance.Series.SeriesInstanceUid);
                         job.MoveScu.AddSopInstanceUid(sopInstance.SopInstanceUid);
                         job.FormattedPatientname = sopInstance.Series.Study.Patient != null ? PersonNameEx.Format(sopInstance.Series.Study.Patient.PatientsName) : "-";
                         // A single image is dated by its acquisition date and time, not by its

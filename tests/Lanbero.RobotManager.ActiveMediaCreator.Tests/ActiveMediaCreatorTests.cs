@@ -1,0 +1,116 @@
+/*
+ * The ActiveMediaCreator's DICOM jobs through its own classes (MultiSourceFindScu, the item view
+ * models, MoveJobViewModel) against dcmtk's dcmqrscp as the archive and storescp as the move
+ * destination, both on 127.0.0.1.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Lanbero.RobotManager.ActiveMediaCreator.Dicom;
+using Lanbero.RobotManager.ActiveMediaCreator.ViewModels;
+using Xunit;
+
+namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
+{
+    public class ActiveMediaCreatorTests : IClassFixture<DicomArchive>
+    {
+        private readonly DicomArchive archive;
+
+        public ActiveMediaCreatorTests(DicomArchive archive)
+        {
+            this.archive = archive;
+        }
+
+        private List<StudyItemViewModel> QueryStudies(QueryParameters query, params StationViewModel[] stations)
+        {
+            var scu = new MultiSourceFindScu { LocalAE = "AMCTEST", Stations = stations.ToList() };
+            var errors = new List<Exception>();
+            List<StudyItemViewModel> studies = scu.QueryStudyRoot(query, null, (s, e) => errors.Add(e));
+            Assert.Empty(errors);
+            return studies;
+        }
+
+        private List<StudyItemViewModel> QueryJohnDoe2024()
+        {
+            var query = new QueryParameters { PatientsName = "DOE" };
+            query.StudyDate.Start = new DateTime(2024, 1, 1);
+            query.StudyDate.End = new DateTime(2024, 12, 31);
+            return QueryStudies(query, archive.Station("ARCH1"), archive.Station("ARCH2"));
+        }
+
+        [Fact]
+        public void StudyQueryOverTwoStationsFiltersByNameAndDateAndMergesDuplicates()
+        {
+            List<StudyItemViewModel> studies = QueryJohnDoe2024();
+
+            // Roe (other name) and the 2023 study drop out; the study both archives hold comes once.
+            Assert.Equal(new[] { "1.2.3.1", "1.2.3.2" }, studies.Select(s => s.StudyInstanceUid).OrderBy(u => u));
+            StudyItemViewModel john = studies.Single(s => s.StudyInstanceUid == "1.2.3.1");
+            Assert.Equal("DOE^JOHN", john.Patient.PatientsName);
+            Assert.Equal("DOE, JOHN", john.Patient.FormatedPatientsName);
+            Assert.Equal("P1", john.Patient.PatientId);
+            Assert.Equal(new DateTime(2024, 1, 5), john.StudyDate);
+            Assert.Equal(ScuStatus.SuccessfullyCompleted, john.Sources.Single().LastStatus);
+        }
+
+        [Fact]
+        public void ExpandingAStudyLoadsItsSeriesAndASeriesItsImages()
+        {
+            StudyItemViewModel study = QueryJohnDoe2024().Single(s => s.StudyInstanceUid == "1.2.3.1");
+
+            study.IsExpanded = true;
+            WaitFor(() => study.AreChildrenLoaded && !study.IsLoading && study.Children.Count == 2);
+            List<SeriesItemViewModel> series = study.Children.Cast<SeriesItemViewModel>().OrderBy(s => s.SeriesNumber).ToList();
+            Assert.Equal(new[] { "1.2.3.1.1", "1.2.3.1.2" }, series.Select(s => s.SeriesInstanceUid));
+            Assert.Same(study, series[0].Study);
+
+            series[0].IsExpanded = true;
+            WaitFor(() => series[0].Children.Count == 2);
+            Assert.Equal(new[] { "1.2.3.1.1.1", "1.2.3.1.1.2" },
+                series[0].Children.Cast<SopInstanceItemViewModel>().Select(i => i.SopInstanceUid).OrderBy(u => u));
+        }
+
+        [Fact]
+        public void MoveJobsOfAStudyAndOfASeriesReachTheDestination()
+        {
+            StudyItemViewModel study = QueryStudies(new QueryParameters { PatientId = "P2" }, archive.Station("ARCH2")).Single();
+            MoveJobViewModel studyJob = MoveJobViewModel.Create("AMCTEST", "ARCH2", "127.0.0.1", archive.ArchivePort, "DESTAE", study);
+            studyJob.Move();
+            Assert.Equal(ScuStatus.SuccessfullyCompleted, studyJob.Status);
+            Assert.Contains(archive.WaitForReceivedFiles(1), f => f.EndsWith("1.2.3.2.1.1"));
+
+            // A series is moved on its own: its study's other series stays behind.
+            var series = new SeriesItemViewModel { SeriesInstanceUid = "1.2.3.1.2", Study = new StudyItemViewModel { StudyInstanceUid = "1.2.3.1" } };
+            MoveJobViewModel seriesJob = MoveJobViewModel.Create("AMCTEST", "ARCH1", "127.0.0.1", archive.ArchivePort, "DESTAE", series);
+            seriesJob.Move();
+            Assert.Equal(ScuStatus.SuccessfullyCompleted, seriesJob.Status);
+            string[] received = archive.WaitForReceivedFiles(2);
+            Assert.Equal(2, received.Length);
+            Assert.Contains(received, f => f.EndsWith("1.2.3.1.2.1"));
+        }
+
+        [Fact]
+        public void AStationThatDoesNotAnswerGivesNoStudiesAndAFailedStatus()
+        {
+            StationViewModel silent = archive.Station("NOBODY");
+            silent.Port = 1; // nothing listens there
+            DateTime start = DateTime.Now;
+
+            List<StudyItemViewModel> studies = QueryStudies(new QueryParameters(), silent);
+
+            Assert.Empty(studies);
+            Assert.NotEqual(ScuStatus.SuccessfullyCompleted, silent.LastStatus);
+            Assert.NotEqual(ScuStatus.Running, silent.LastStatus);
+            Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(30));
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+                Thread.Sleep(50);
+            Assert.True(condition());
+        }
+    }
+}
