@@ -1,4 +1,3 @@
-using Lanbero.LabelEditor.View.Elements;
 using System;
 using System.Timers;
 using System.Windows;

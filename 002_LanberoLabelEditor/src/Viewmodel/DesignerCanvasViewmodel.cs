@@ -30,7 +30,9 @@ namespace Lanbero.LabelEditor.Viewmodel
         /// DesignMode adds full placement and the undo history.
         /// </summary>
         LoadingMode = 0,
-        DesignMode = 1
+        DesignMode = 1,
+        /// <summary>Rendering for output (ExternalLabel): items are added as in LoadingMode.</summary>
+        RenderMode = 2
     }
 
     /// <summary>
@@ -1024,7 +1026,7 @@ namespace Lanbero.LabelEditor.Viewmodel
             // The snapshot is taken before adding, so undo removes the new item; in loading mode
             // the push does nothing.
             HistoryDo();
-            if (UsingMode == ViewmodelUsingMode.LoadingMode)
+            if (UsingMode != ViewmodelUsingMode.DesignMode)
             {
                 AddLoadedItem(item);
             }

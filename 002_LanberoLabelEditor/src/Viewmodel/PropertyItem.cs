@@ -103,5 +103,17 @@ namespace Lanbero.LabelEditor.Viewmodel
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// The text of this field for a medium: the values the resolver gives for PropertyName, one
+        /// a line. Without a resolver (in the editor) it returns null and the item keeps its text.
+        /// </summary>
+        public string ResolveText(System.Func<object, string, List<string>> resolver, object medium)
+        {
+            if (resolver == null)
+                return null;
+            List<string> values = resolver(medium, PropertyName);
+            return values == null ? string.Empty : string.Join(System.Environment.NewLine, values);
+        }
+
     }
 }

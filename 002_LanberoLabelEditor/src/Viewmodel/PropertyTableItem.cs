@@ -218,5 +218,22 @@ namespace Lanbero.LabelEditor.Viewmodel
         public event PropertyChangedEventHandler PropertyChanged;
 
         #endregion INotifyPropertyChanged Members
+
+        /// <summary>
+        /// Fills ContentTexts with the cells the resolver gives for PropertyName (row by row,
+        /// Columns cells a row, the last row padded with empty cells) and returns the number of
+        /// rows. Without a resolver (in the editor) the example texts stay and -1 is returned.
+        /// </summary>
+        public int ResolveContent(System.Func<object, string, List<string>> resolver, object medium)
+        {
+            if (resolver == null)
+                return -1;
+            List<string> cells = new List<string>(resolver(medium, PropertyName) ?? new List<string>());
+            int rows = Columns > 0 ? (cells.Count + Columns - 1) / Columns : 0;
+            while (cells.Count < rows * Columns)
+                cells.Add(string.Empty);
+            ContentTexts = cells;
+            return rows;
+        }
     }
 }
