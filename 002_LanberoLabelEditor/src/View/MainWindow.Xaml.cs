@@ -628,6 +628,27 @@ namespace Lanbero.LabelEditor.View
             }
         #endregion
 
+        /// <summary>
+        /// The language menu sets and saves the interface language. Texts read through
+        /// Globalization follow at once, the windows' texts at the next start.
+        /// </summary>
+        private void EnglishMenuItem_Click(object sender, RoutedEventArgs e)
+            {
+            SetLanguage("en");
+            }
+
+        private void DeutschMenuItem_Click(object sender, RoutedEventArgs e)
+            {
+            SetLanguage("de");
+            }
+
+        private void SetLanguage(string language)
+            {
+            Lanbero.LabelEditor.Properties.Settings.Default.UsedUILanguage = language;
+            Lanbero.LabelEditor.Properties.Settings.Default.Save();
+            WPFLocalizeExtension.Engine.LocalizeDictionary.Instance.Culture = System.Globalization.CultureInfo.CreateSpecificCulture(language);
+            }
+
         #region Command bindings
         /// <summary>
         /// Each binding pairs a command with Executed and CanExecute handlers on the main

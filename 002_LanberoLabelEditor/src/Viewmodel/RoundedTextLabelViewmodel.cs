@@ -61,7 +61,7 @@ namespace Lanbero.LabelEditor.Viewmodel
             {
                 if (value != base.Width)
                 {
-                    Double diff = ((Double)base.Width - value);
+                    Double diff = Double.IsNaN(base.Width) ? 0 : ((Double)base.Width - value);
                     base.Width = value;
                     base.Height = value;
                     Radius = value / 2.0;
@@ -85,7 +85,7 @@ namespace Lanbero.LabelEditor.Viewmodel
             {
                 if (value != base.Height)
                 {
-                    Double diff = ((Double)base.Height - value);
+                    Double diff = Double.IsNaN(base.Height) ? 0 : ((Double)base.Height - value);
                     base.Width = value;
                     base.Height = value;
                     Radius = value / 2.0;
