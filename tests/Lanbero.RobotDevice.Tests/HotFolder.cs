@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Xunit;
 
 namespace Lanbero.RobotDevice.Tests
 {
@@ -33,6 +35,27 @@ namespace Lanbero.RobotDevice.Tests
                 "\r\nSysErrorNumber=0\r\nSystemDrives=1\r\nDriveLocation0=Drive0\r\nDriveState0=0\r\nDiscsInLeftBin=50\r\nDiscsInRightBin=0\r\n[JobList]\r\n" + jobs + records);
         }
 
+        private Process _BurnHost;
+
+        /// <summary>Starts the stand-in for the burning software on this hot folder.</summary>
+        public void StartBurnHost(int stepDelayMs)
+        {
+            string exe = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrimeraBurnHost.exe");
+            string arguments = string.Format("\"{0}\" --step-delay {1} --error-file \"{2}\"", Path, stepDelayMs, File("robot-error.txt"));
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            _BurnHost = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + arguments : arguments) { UseShellExecute = false });
+        }
+
+        public static void WaitUntil(Func<bool> condition, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(200);
+            }
+        }
+
         /// <summary>The device refreshes at most once a second.</summary>
         public static void Refresh(IRobotDevice device)
         {
@@ -42,6 +65,11 @@ namespace Lanbero.RobotDevice.Tests
 
         public void Dispose()
         {
+            if (_BurnHost != null && !_BurnHost.HasExited)
+            {
+                _BurnHost.Kill();
+                _BurnHost.WaitForExit();
+            }
             try { Directory.Delete(Path, true); } catch (IOException) { }
         }
     }
