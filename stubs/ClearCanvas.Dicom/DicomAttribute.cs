@@ -297,6 +297,10 @@ namespace ClearCanvas.Dicom
     {
         private static readonly DicomSettings _Default = new DicomSettings();
 
+        private DicomSettings()
+        {
+        }
+
         public static DicomSettings Default
         {
             get { return _Default; }

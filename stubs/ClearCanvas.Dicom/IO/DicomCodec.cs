@@ -62,6 +62,9 @@ namespace ClearCanvas.Dicom.IO
                     length = reader.ReadUInt32();
                 }
 
+                // A UN holds its value in implicit VR; when the dictionary knows the tag, that VR is used (PS3.5 6.2.2).
+                bool implicitContent = !explicitVr || vr == "UN";
+                if (vr == "UN" && length != Undefined && DicomTagDictionary.GetVR(tag) != "UN") vr = DicomTagDictionary.GetVR(tag);
                 var attribute = new DicomAttribute(tag, vr);
                 if (length == Undefined && tag == DicomTags.PixelData)
                 {
@@ -76,8 +79,6 @@ namespace ClearCanvas.Dicom.IO
                 }
                 else if (length == Undefined || vr == "SQ")
                 {
-                    // An undefined-length UN holds a sequence in implicit VR (PS3.5 6.2.2).
-                    bool itemsExplicit = explicitVr && vr != "UN";
                     attribute.VR = "SQ";
                     attribute.Items = new System.Collections.Generic.List<DicomAttributeCollection>();
                     long sequenceEnd = length == Undefined ? long.MaxValue : stream.Position + length;
@@ -88,7 +89,7 @@ namespace ClearCanvas.Dicom.IO
                         if (itemTag == SequenceDelimiter) break;
                         if (itemTag != Item) throw new DicomException(string.Format("Unexpected tag {0:X8} in a sequence.", itemTag));
                         var item = new DicomAttributeCollection();
-                        Read(reader, item, itemsExplicit, itemLength == Undefined ? long.MaxValue : stream.Position + itemLength, encoding, false);
+                        Read(reader, item, !implicitContent, itemLength == Undefined ? long.MaxValue : stream.Position + itemLength, encoding, false);
                         attribute.Items.Add(item);
                     }
                 }
