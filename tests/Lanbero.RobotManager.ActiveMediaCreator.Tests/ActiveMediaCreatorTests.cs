@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Lanbero.RobotManager.ActiveMediaCreator.Dicom;
 using Lanbero.RobotManager.ActiveMediaCreator.ViewModels;
 using Xunit;
@@ -51,7 +50,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
             Assert.Equal("DOE, JOHN", john.Patient.FormatedPatientsName);
             Assert.Equal("P1", john.Patient.PatientId);
             Assert.Equal(new DateTime(2024, 1, 5), john.StudyDate);
-            Assert.Equal(ScuStatus.SuccessfullyCompleted, john.Sources.Single().LastStatus);
+            Assert.Equal(new[] { "ARCH1", "ARCH2" }, john.Sources.Select(s => s.AETitle).OrderBy(a => a));
+            Assert.All(john.Sources, s => Assert.Equal(ScuStatus.SuccessfullyCompleted, s.LastStatus));
         }
 
         [Fact]
@@ -59,23 +59,23 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
         {
             StudyItemViewModel study = QueryJohnDoe2024().Single(s => s.StudyInstanceUid == "1.2.3.1");
 
-            study.IsExpanded = true;
-            WaitFor(() => study.AreChildrenLoaded && !study.IsLoading && study.Children.Count == 2);
-            List<SeriesItemViewModel> series = study.Children.Cast<SeriesItemViewModel>().OrderBy(s => s.SeriesNumber).ToList();
+            // What ItemViewModel.OnExpanding runs on a pool thread (its Dispatcher part needs WPF).
+            // ARCH2 holds only the first series, so both sources must be asked.
+            List<SeriesItemViewModel> series = study.LoadChildrenDelegate(study).Cast<SeriesItemViewModel>().OrderBy(s => s.SeriesNumber).ToList();
             Assert.Equal(new[] { "1.2.3.1.1", "1.2.3.1.2" }, series.Select(s => s.SeriesInstanceUid));
             Assert.Same(study, series[0].Study);
 
-            series[0].IsExpanded = true;
-            WaitFor(() => series[0].Children.Count == 2);
+            List<ItemViewModel> images = series[0].LoadChildrenDelegate(series[0]);
             Assert.Equal(new[] { "1.2.3.1.1.1", "1.2.3.1.1.2" },
-                series[0].Children.Cast<SopInstanceItemViewModel>().Select(i => i.SopInstanceUid).OrderBy(u => u));
+                images.Cast<SopInstanceItemViewModel>().Select(i => i.SopInstanceUid).OrderBy(u => u));
+            Assert.All(images.Cast<SopInstanceItemViewModel>(), i => Assert.Same(series[0], i.Series));
         }
 
         [Fact]
         public void MoveJobsOfAStudyAndOfASeriesReachTheDestination()
         {
             StudyItemViewModel study = QueryStudies(new QueryParameters { PatientId = "P2" }, archive.Station("ARCH2")).Single();
-            MoveJobViewModel studyJob = MoveJobViewModel.Create("AMCTEST", "ARCH2", "127.0.0.1", archive.ArchivePort, "DESTAE", study);
+            MoveJobViewModel studyJob = MoveJobViewModel.Create("AMCTEST", "ARCH2", "127.0.0.1", archive.SecondArchivePort, "DESTAE", study);
             studyJob.Move();
             Assert.Equal(ScuStatus.SuccessfullyCompleted, studyJob.Status);
             Assert.Contains(archive.WaitForReceivedFiles(1), f => f.EndsWith("1.2.3.2.1.1"));
@@ -103,14 +103,6 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
             Assert.NotEqual(ScuStatus.SuccessfullyCompleted, silent.LastStatus);
             Assert.NotEqual(ScuStatus.Running, silent.LastStatus);
             Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(30));
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(50);
-            Assert.True(condition());
         }
     }
 }

@@ -1,7 +1,8 @@
 /*
  * Test archive: writes a few small DICOM files with dcmtk's dump2dcm, indexes them for two AE titles
- * (ARCH1, ARCH2) of one dcmqrscp on 127.0.0.1, and runs a storescp as the move destination (DESTAE).
- * Both processes are started here and killed on Dispose.
+ * (ARCH1, ARCH2), serves them from two dcmqrscp processes on 127.0.0.1 (ARCH1 on ArchivePort, ARCH2 on
+ * SecondArchivePort, as two archives), and runs a storescp as the move destination (DESTAE). All
+ * processes are started here and killed on Dispose.
  */
 using System;
 using System.Diagnostics;
@@ -16,11 +17,13 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
     public sealed class DicomArchive : IDisposable
     {
         private readonly Process archive;
+        private readonly Process secondArchive;
         private readonly Process destination;
 
         public string Folder { get; private set; }
         public string ReceivedFolder { get; private set; }
         public int ArchivePort { get; private set; }
+        public int SecondArchivePort { get; private set; }
 
         public DicomArchive()
         {
@@ -41,6 +44,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
                 Run("dcmqridx", Path.Combine(Folder, ae) + " " + string.Join(" ", Directory.GetFiles(Path.Combine(Folder, ae), "*.dcm")));
 
             ArchivePort = FreePort();
+            SecondArchivePort = FreePort();
             int destinationPort = FreePort();
             string config = Path.Combine(Folder, "dcmqrscp.cfg");
             File.WriteAllText(config,
@@ -50,14 +54,16 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
                 "ARCH1 " + Path.Combine(Folder, "ARCH1") + " R (200, 1024mb) ANY\n" +
                 "ARCH2 " + Path.Combine(Folder, "ARCH2") + " R (200, 1024mb) ANY\nAETable END\n");
             archive = Start("dcmqrscp", "-c " + config + " " + ArchivePort, false);
+            secondArchive = Start("dcmqrscp", "-c " + config + " " + SecondArchivePort, false);
             destination = Start("storescp", "-aet DESTAE -od " + ReceivedFolder + " " + destinationPort, false);
             WaitForPort(ArchivePort);
+            WaitForPort(SecondArchivePort);
             WaitForPort(destinationPort);
         }
 
         public StationViewModel Station(string aeTitle)
         {
-            return new StationViewModel { AETitle = aeTitle, Host = "127.0.0.1", Port = ArchivePort, Description = aeTitle, IsQueryTarget = true };
+            return new StationViewModel { AETitle = aeTitle, Host = "127.0.0.1", Port = aeTitle == "ARCH2" ? SecondArchivePort : ArchivePort, Description = aeTitle, IsQueryTarget = true };
         }
 
         /// <summary>Waits up to 10 s until the destination holds count files.</summary>
@@ -75,7 +81,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
 
         public void Dispose()
         {
-            foreach (Process p in new[] { archive, destination })
+            foreach (Process p in new[] { archive, secondArchive, destination })
             {
                 try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (InvalidOperationException) { }
             }

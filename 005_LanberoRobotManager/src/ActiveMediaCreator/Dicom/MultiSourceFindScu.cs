@@ -244,8 +244,11 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                         {
                             foreach (SopInstanceItemViewModel item in singleResults)
                             {
-                                if (!mergedResults.Any(sop => DicomComparer.AreSameSopInstances(sop, item)))
+                                var known = mergedResults.FirstOrDefault(sop => DicomComparer.AreSameSopInstances(sop, item));
+                                if (known == null)
                                     mergedResults.Add(item);
+                                else
+                                    known.Sources.AddStation(localStation);
                             }
                         }
                     }
@@ -376,8 +379,11 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                         {
                             foreach (SeriesItemViewModel item in singleResults)
                             {
-                                if (!mergedResults.Any(serie => DicomComparer.AreSameSeries(serie, item)))
+                                var known = mergedResults.FirstOrDefault(serie => DicomComparer.AreSameSeries(serie, item));
+                                if (known == null)
                                     mergedResults.Add(item);
+                                else
+                                    known.Sources.AddStation(localStation);
                             }
                         }
                     }
@@ -615,8 +621,12 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                         {
                             foreach (var item in singleResults)
                             {
-                                if (!mergedResults.Any(study => DicomComparer.AreSameStudies(study, item)))
+                                // A study found on several stations keeps them all as its sources.
+                                var known = mergedResults.FirstOrDefault(study => DicomComparer.AreSameStudies(study, item));
+                                if (known == null)
                                     mergedResults.Add(item);
+                                else
+                                    known.Sources.AddStation(localStation);
                             }
                         }
                     }
