@@ -55,6 +55,14 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
         }
 
         [Fact]
+        public void ResponsesWithoutCharsetAreReadWithTheFallbackCharset()
+        {
+            var scu = new MultiSourceFindScu { LocalAE = "AMCTEST", Stations = new List<StationViewModel> { archive.Station("ARCH1") }, FallBackCharset = "ISO_IR 192" };
+            StudyItemViewModel study = scu.QueryStudyRoot(new QueryParameters { PatientId = "P5" }, null, null).Single();
+            Assert.Equal("M\u00dcLLER^HANS", study.Patient.PatientsName);
+        }
+
+        [Fact]
         public void ExpandingAStudyLoadsItsSeriesAndASeriesItsImages()
         {
             StudyItemViewModel study = QueryJohnDoe2024().Single(s => s.StudyInstanceUid == "1.2.3.1");

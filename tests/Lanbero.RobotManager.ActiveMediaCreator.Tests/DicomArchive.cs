@@ -38,6 +38,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
             Image("ARCH1", "a3", "DOE^JOHN", "P1", "1.2.3.1", "20240105", "1.2.3.1.2", "2", "1.2.3.1.2.1", "1");
             Image("ARCH1", "a4", "ROE^RICHARD", "P3", "1.2.3.3", "20240105", "1.2.3.3.1", "1", "1.2.3.3.1.1", "1");
             Image("ARCH1", "a5", "DOE^JOHN", "P1", "1.2.3.4", "20230101", "1.2.3.4.1", "1", "1.2.3.4.1.1", "1");
+            // Written in UTF-8 without (0008,0005): readable only through the fallback charset.
+            Image("ARCH1", "a6", "M\u00dcLLER^HANS", "P5", "1.2.3.5", "20240105", "1.2.3.5.1", "1", "1.2.3.5.1.1", "1");
             Image("ARCH2", "b1", "DOE^JOHN", "P1", "1.2.3.1", "20240105", "1.2.3.1.1", "1", "1.2.3.1.1.1", "1");
             Image("ARCH2", "b2", "DOE^JANE", "P2", "1.2.3.2", "20240110", "1.2.3.2.1", "1", "1.2.3.2.1.1", "1");
             foreach (string ae in new[] { "ARCH1", "ARCH2" })
