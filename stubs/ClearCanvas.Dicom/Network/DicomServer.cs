@@ -116,9 +116,9 @@ namespace ClearCanvas.Dicom.Network
                     else if (otherType == DicomLink.ReleaseRq)
                     {
                         handler.OnReceiveReleaseRequest(this, AssociationParams);
-                        _link.SendRelease(true);
                         _closed = true;
                         RaiseReleased(AssociationParams);
+                        _link.SendRelease(true);
                     }
                     else if (otherType == DicomLink.Abort)
                     {
