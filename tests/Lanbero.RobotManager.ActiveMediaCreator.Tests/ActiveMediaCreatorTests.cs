@@ -80,7 +80,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
         }
 
         [Fact]
-        public void MoveJobsOfAStudyAndOfASeriesReachTheDestination()
+        public void MoveJobsOfAStudyASeriesAndAnImageReachTheDestination()
         {
             StudyItemViewModel study = QueryStudies(new QueryParameters { PatientId = "P2" }, archive.Station("ARCH2")).Single();
             MoveJobViewModel studyJob = MoveJobViewModel.Create("AMCTEST", "ARCH2", "127.0.0.1", archive.SecondArchivePort, "DESTAE", study);
@@ -96,6 +96,30 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Tests
             string[] received = archive.WaitForReceivedFiles(2);
             Assert.Equal(2, received.Length);
             Assert.Contains(received, f => f.EndsWith("1.2.3.1.2.1"));
+
+            var image = new SopInstanceItemViewModel { SopInstanceUid = "1.2.3.1.1.2", Series = new SeriesItemViewModel { SeriesInstanceUid = "1.2.3.1.1", Study = series.Study } };
+            MoveJobViewModel imageJob = MoveJobViewModel.Create("AMCTEST", "ARCH1", "127.0.0.1", archive.ArchivePort, "DESTAE", image);
+            imageJob.Move();
+            Assert.Equal(ScuStatus.SuccessfullyCompleted, imageJob.Status);
+            received = archive.WaitForReceivedFiles(3);
+            Assert.Equal(3, received.Length);
+            Assert.Contains(received, f => f.EndsWith("1.2.3.1.1.2"));
+        }
+
+        [Fact]
+        public void StudyDateRangesWithOneDayOrAnOpenEndSelectTheirStudies()
+        {
+            Func<DateTime?, DateTime?, IEnumerable<string>> studiesOf = (start, end) =>
+            {
+                var query = new QueryParameters();
+                query.StudyDate.Start = start;
+                query.StudyDate.End = end;
+                return QueryStudies(query, archive.Station("ARCH1"), archive.Station("ARCH2")).Select(s => s.StudyInstanceUid).OrderBy(u => u);
+            };
+            var day = new DateTime(2024, 1, 5);
+            Assert.Equal(new[] { "1.2.3.1", "1.2.3.3", "1.2.3.5" }, studiesOf(day, day));
+            Assert.Equal(new[] { "1.2.3.2" }, studiesOf(day.AddDays(1), null));
+            Assert.Equal(new[] { "1.2.3.4" }, studiesOf(null, day.AddDays(-1)));
         }
 
         [Fact]
