@@ -19,8 +19,6 @@ namespace Lanbero.Library.IniFiles
             _FileName = fileName;
         }
 
-        public string FileName { get { return _FileName; } }
-
         /// <summary>The value, or null where the file, section or key is missing.</summary>
         public object GetEntryValue(string section, string entry)
         {
