@@ -55,4 +55,13 @@ namespace Lanbero.RobotManager
             return index < parts.Length ? parts[index] : string.Empty;
         }
     }
+
+    public static class PersonNameExtensions
+    {
+        /// <summary>The DICOM person name formatted for display, as PersonNameEx.Format.</summary>
+        public static string Format(this string dicomPersonName)
+        {
+            return PersonNameEx.Format(dicomPersonName);
+        }
+    }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Linq;
 using System.Threading;
 using Lanbero.RobotManager.Server.Entities;

@@ -441,7 +441,7 @@ namespace Lanbero.RobotManager.Server
             const bool unicode = true;
             const PdfSharp.Pdf.PdfFontEmbedding embedding = PdfSharp.Pdf.PdfFontEmbedding.Default;
 
-            MigraDoc.Rendering.PdfDocumentRenderer _pdfRenderer = new MigraDoc.Rendering.PdfDocumentRenderer(unicode, embedding);
+            MigraDoc.Rendering.PdfDocumentRenderer _pdfRenderer = new MigraDoc.Rendering.PdfDocumentRenderer(unicode);
                 
             _pdfRenderer.Document = document;
             try

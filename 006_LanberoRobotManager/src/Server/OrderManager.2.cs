@@ -41,8 +41,8 @@ namespace Lanbero.RobotManager.Server
                 #endregion
 
                 var query = from o in Database.Orders.Include("SopInstances").Include("MediumType").Include("Mediums")
-                            where o.StateOrd != (int)OrderState.Successful
-                            && o.StateOrd != (int)OrderState.Canceled
+                            where o.StateOrd != (int)OrderState.SuccessfullyCompleted
+                            && o.StateOrd != (int)OrderState.Aborted
                             orderby o.OrderId
                             select o;
 
@@ -57,7 +57,7 @@ namespace Lanbero.RobotManager.Server
                 //load all sopinstances without order which are stored in backup directory
                 var restoreSops = from sop in Database.SopInstances.Include("Order")
                                   where sop.IsArchiveData == true
-                                  && sop.Order.StateOrd != (int)OrderState.Successful
+                                  && sop.Order.StateOrd != (int)OrderState.SuccessfullyCompleted
 
                                   orderby sop.SopInstanceId
                                   select sop;

@@ -1,7 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using System.Data.Objects;
+using System.Data.Entity;
+using System.Data.Entity.Core.Objects;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
@@ -13,11 +14,8 @@ using log4net;
 using log4net.Filter;
 using log4net.Repository.Hierarchy;
 using Lanbero.RobotDevice;
-using Lanbero.RobotDevice.DataTransferObjects;
 using Lanbero.RobotManager.Server.Code;
-using Lanbero.RobotManager.Server.DataHelperClasses;
 using Lanbero.RobotManager.Server.Entities;
-using Lanbero.RobotManager.Server.Helpers;
 using Lanbero.RobotManager.Server.Licensing;
 using LicenseException = Lanbero.RobotManager.Server.Licensing.LicenseException;
 using Medium = Lanbero.RobotManager.Server.Entities.Medium;
@@ -276,7 +274,7 @@ namespace Lanbero.RobotManager.Server
                         replayOrder.State = OrderState.InProgress;
                         Database.SaveChanges();
                     }
-                    if (replayOrder.Operation < Operation.BurnJobCreated && replayOrder.Operation >= Operation.MediaCreated)
+                    if (replayOrder.Operation < Operation.ReadyToBurn && replayOrder.Operation >= Operation.PackagingData)
                     {
                         // medium will be deleted without burning
                         // thumbs need to be recreated, cause last part of the sopinstances array in thumb is missing
@@ -290,7 +288,7 @@ namespace Lanbero.RobotManager.Server
                         }
                         else return; // return from if statement and check again next time - return ist equal to continue
                     }
-                    if (replayOrder.Operation < Operation.MediaCreated && replayOrder.MediumType.IsBackupMedium) // take care of backup medium - nothing to do
+                    if (replayOrder.Operation < Operation.PackagingData && replayOrder.MediumType.IsBackupMedium) // take care of backup medium - nothing to do
                     {
                         replayOrder.State = OrderState.InProgress;
                         Database.SaveChanges();
@@ -320,8 +318,8 @@ namespace Lanbero.RobotManager.Server
                     }
                     using (ThreadContext.Stacks["Order"].Push(string.Format("Order:{0}", retriedOrder.Identifier)))
                     {
-                        if (retriedOrder.Operation >= Operation.MediaCreated &&
-                            retriedOrder.Operation < Operation.BurnJobCreated)
+                        if (retriedOrder.Operation >= Operation.PackagingData &&
+                            retriedOrder.Operation < Operation.ReadyToBurn)
                         {
                             // medium will be deleted without burning
                             // thumbs need to be recreated, cause last part of the sopinstances array in thumb is missing
@@ -359,7 +357,7 @@ namespace Lanbero.RobotManager.Server
                             // medium created
                             foreach (var medium in retriedOrder.Mediums)
                             {
-                                medium.StateOrd = (int)MediumState.Undefined;
+                                medium.StateOrd = (int)MediumJobStatusCodes.UNDEFINED;
                             }
                             retriedOrder.Operation = Operation.ReadyToBurn;
                             retriedOrder.State = OrderState.InProgress;

@@ -13,7 +13,6 @@ using Lanbero.LabelEditor.Code;
 using Lanbero.RobotDevice;
 
 using Lanbero.RobotManager.Server;
-using Lanbero.RobotManager.Utilities;
 using Lanbero.RobotManager.Server.Entities;
 using Lanbero.RobotManager.Server.Manager;
 using Lanbero.RobotManager.Server.Licensing;
@@ -52,7 +51,7 @@ namespace Lanbero.RobotManager.Server
          Paragraph MigraDocParagraph = MigraDocSection.AddParagraph();
          MigraDocParagraph.AddImage(BitmapOutputPath);
 
-         PdfDocumentRenderer PDFRenderer = new PdfDocumentRenderer(true, PdfSharp.Pdf.PdfFontEmbedding.None);
+         PdfDocumentRenderer PDFRenderer = new PdfDocumentRenderer(true);
          PDFRenderer.Document = MigraDocDocument;
 
          try
@@ -403,7 +402,7 @@ namespace Lanbero.RobotManager.Server
 
                            #region Render label used defined label file and fallback to default label file - throw System.Exception and silent log event to syslog if fails
 
-                           bool licensedFunctionality = RobotManagerServer.License.CheckIsApplicationLicensed(LicenseApplication.RobotManager, out bool licenseWasLenient);
+                           bool licensedFunctionality = RobotManagerServer.License.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out bool licenseWasLenient);
 
                            try
                            {
@@ -530,7 +529,7 @@ namespace Lanbero.RobotManager.Server
             throw new ArgumentNullException("order");
          }
 
-         if (order.Operation < Operation.Processing)
+         if (order.Operation < Operation.DataCollected)
          {
             throw new InvalidOperationException("Cannot close an order that has not finished collecting DICOM-Data.");
          }

@@ -161,26 +161,17 @@ namespace Lanbero.RobotManager.Server
 
                     medium.MediumJobInfo.StatusChanged += delegate(object from, NewOldValueEventArgs<MediumJobStatusCodes> aargs)
                     {
-                        var jobinfo = (MediumJobInfoBase)from;
-                        var jobMedEntry = jobinfoToMediumMap[jobinfo];
-
-                        jobMedEntry.MediumStateCode = aargs.NewValue.ToString();
+                        UpdateMediumOfJob(jobinfoToMediumMap, from, "state", aargs.NewValue, m => { m.StateOrd = (int)aargs.NewValue; m.State = aargs.NewValue; });
                     };
 
                     medium.MediumJobInfo.ProgressChanged += delegate(object from, NewOldValueEventArgs<int> aargs)
                     {
-                        var jobinfo = (MediumJobInfoBase)from;
-                        var jobMedEntry = jobinfoToMediumMap[jobinfo];
-
-                        jobMedEntry.JobProgress = aargs.NewValue;
+                        UpdateMediumOfJob(jobinfoToMediumMap, from, "progress", aargs.NewValue, m => m.Progress = aargs.NewValue);
                     };
 
                     medium.MediumJobInfo.ErrorStringChanged += delegate(object from, NewOldValueEventArgs<string> aargs)
                     {
-                        var jobinfo = (MediumJobInfoBase)from;
-                        var jobMedEntry = jobinfoToMediumMap[jobinfo];
-
-                        jobMedEntry.JobError = aargs.NewValue;
+                        UpdateMediumOfJob(jobinfoToMediumMap, from, "error", aargs.NewValue, m => m.ErrorString = aargs.NewValue);
                     };
 
  
@@ -188,6 +179,36 @@ namespace Lanbero.RobotManager.Server
         }
         #endregion
 
+
+        /// <summary>
+        /// Applies a change of a burn job to the medium of the job and saves it to the database.
+        /// </summary>
+        private static void UpdateMediumOfJob(Dictionary<MediumJobInfoBase, Medium> jobinfoToMediumMap, object jobInfo, string what, object newValue, Action<Medium> apply)
+        {
+            Medium originalMedium;
+            if (jobinfoToMediumMap.TryGetValue(jobInfo as MediumJobInfoBase, out originalMedium))
+            {
+                apply(originalMedium);
+                originalMedium.LastModifiedDate = DateTime.Now;
+                using (RobotManagerEntities context = new RobotManagerEntities(RobotManagerServer.EntityConnectionString))
+                {
+                    try
+                    {
+                        Medium storedMedium = context.Mediums.FirstOrDefault(m => m.MediumId == originalMedium.MediumId);
+                        if (storedMedium != null)
+                        {
+                            apply(storedMedium);
+                            storedMedium.LastModifiedDate = DateTime.Now;
+                            context.SaveChanges();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.ErrorFormat("{0} failed to save {1} '{2}' to database - {3}", originalMedium.VolumeId, what, newValue, ex.Message);
+                    }
+                }
+            }
+        }
 
         private static void SaveCurrentOperationToDB( int orderId, Operation operation)
         {

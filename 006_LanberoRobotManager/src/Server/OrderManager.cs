@@ -6,17 +6,15 @@ namespace Lanbero.RobotManager.Server
   using System.Linq;
   using System.ServiceModel;
   using System.Data;
-  using System.Data.EntityClient;
+  using System.Data.Entity.Core.EntityClient;
   using System.Data.Common;
   using System.ComponentModel;
   using System.Threading;
   using Lanbero.RobotManager.Server.Entities;
   using Lanbero.Library;
-  using Lanbero.RobotDevice.Interface;
   using Lanbero.RobotManager.Server.Licensing;
-  using Lanbero.RobotManager.Server.Interface;
   using System.Printing;
-  using System.Data.Objects;
+  using System.Data.Entity.Core.Objects;
 
   /// <summary>
   ///   The OrderManager loads orders from the Database and dispatches them to the 
@@ -204,10 +202,10 @@ namespace Lanbero.RobotManager.Server
 
           // Calculate license states
           //
-          var singleClientModeActiveFlag = Database.GetValue<Boolean>("IsSingleClientModeActive", true);
+          var singleClientModeActiveFlag = Database.GetValue("IsSingleClientModeActive", true);
           if (!RobotManagerServer.License.CheckMultiClientSupportLicensed() && !singleClientModeActiveFlag)
           {
-            Database.SetValue<Boolean>("IsSingleClientModeActive", true);
+            Database.SetValue("IsSingleClientModeActive", true);
             Database.SaveChanges();
           }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data.Common;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.Data.Services;
 using System.Diagnostics;
 using System.IO;
@@ -137,13 +137,13 @@ namespace Lanbero.RobotManager.Server
                 Logger.InfoFormat("License: ModuleKey: '{0}'", dLicense.ModuleKeyText);
 
                 bool isAppLicensed;
-                License.CheckIsApplicationLicensed((int)ApplicationType.RobotManager3, out isAppLicensed);
+                License.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isAppLicensed);
 
                 if (isAppLicensed == false)
                 {
                     // is a dongle connected and its module Key valid for an older version
-                    bool isLicensedByDonge = dLicense.CheckDongleBit((int)ApplicationType.RobotManager3);
-                    bool isLicensedByModulKey = dLicense.CheckModuleKeyBit((int)ApplicationType.RobotManager3,
+                    bool isLicensedByDonge = dLicense.CheckDongleBit((int)ApplicationType.RobotManager);
+                    bool isLicensedByModulKey = dLicense.CheckModuleKeyBit((int)ApplicationType.RobotManager,
                                                                            (int)ModuleType.BlueRayMediumSupport);
                     if (isLicensedByDonge && !isLicensedByModulKey)
                     {
@@ -184,7 +184,7 @@ namespace Lanbero.RobotManager.Server
         private static void OnLicenseChanged(object sender, LicenseEventArgs e)
         {
             // this is only a time limited version
-            if (e.NewState == ILicenseExists.LicenseState.Expired && DateTime.Now - LastExpiredMessage > TimeSpan.FromHours(1))
+            if (e.NewState == LicenseState.LicenseNotValid && DateTime.Now - LastExpiredMessage > TimeSpan.FromHours(1))
             {
                 LastExpiredMessage = DateTime.Now;
                 if (State < ServerState.ShutDown)
@@ -501,6 +501,28 @@ namespace Lanbero.RobotManager.Server
             }
 
             return Path.GetDirectoryName(assembly.Location);
+        }
+
+        /// <summary>
+        ///     The state of an order as the database holds it now.
+        /// </summary>
+        public static OrderState GetOrderState(int orderId)
+        {
+            using (var db = new RobotManagerEntities(EntityConnectionString))
+            {
+                return (OrderState)db.Orders.Where(o => o.OrderId == orderId).Select(o => o.StateOrd).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        ///     The operation of an order as the database holds it now.
+        /// </summary>
+        public static Operation GetCurrentOrderOperation(int orderId)
+        {
+            using (var db = new RobotManagerEntities(EntityConnectionString))
+            {
+                return (Operation)db.Orders.Where(o => o.OrderId == orderId).Select(o => o.CurrentOperationOrd).FirstOrDefault();
+            }
         }
 
         /// <summary>
@@ -980,7 +1002,7 @@ namespace Lanbero.RobotManager.Server
                                                            // handle change - reject all if license expires
                                                            License.LicenseChanged += (sender, e) =>
                                                            {
-                                                               if (e.NewState == ILicenseExists.LicenseState.Expired)
+                                                               if (e.NewState == LicenseState.LicenseNotValid)
                                                                {
                                                                    DicomReceiver.RejectAllIncomingData = true;
                                                                }

@@ -5,7 +5,7 @@ using log4net.Core;
 namespace Lanbero.RobotManager.ActiveMediaCreator.Code
 {
     [DataContract]
-    public class LogItem
+    public class LogItem : Lanbero.Library.Logging.ILogItem
     {
         [DataMember(EmitDefaultValue = false)]
         public DateTime TimeStamp { get; set; }

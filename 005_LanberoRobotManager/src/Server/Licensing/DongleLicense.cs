@@ -276,7 +276,7 @@ namespace Lanbero.RobotManager.Server.Licensing
         public bool CheckIsApplicationLicensed(int applicationBit, out bool isDemoMode)
         {
             bool hasArchiveLicense = InternalCheckApplication(applicationBit);
-            bool hasArchiveModuleKeyLicense = this.InternalCheckModule(applicationBit, (int)ModuleType.ArchiveModule);
+            bool hasArchiveModuleKeyLicense = this.InternalCheckModule(applicationBit, (int)ModuleType.Version3);
             if (hasArchiveLicense && hasArchiveModuleKeyLicense)
             {
                 isDemoMode = false;
@@ -306,7 +306,7 @@ namespace Lanbero.RobotManager.Server.Licensing
         public bool CheckIsModuleLicensed(int applicationBit, int moduleBit)
         {
             bool hasArchiveLicense = InternalCheckApplication(applicationBit);
-            bool hasArchiveModuleKeyLicense = this.InternalCheckModule(applicationBit, (int)ModuleType.ArchiveModule);
+            bool hasArchiveModuleKeyLicense = this.InternalCheckModule(applicationBit, (int)ModuleType.Version3);
             
             if (hasArchiveLicense && hasArchiveModuleKeyLicense)
             {

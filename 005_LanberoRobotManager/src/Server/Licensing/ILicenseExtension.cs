@@ -10,9 +10,9 @@ namespace Lanbero.RobotManager.Server.Licensing
                 return false;
             }
 
-            bool isRobotManager3FeatureLicensed = license.CheckIsApplicationLicensed((int)ApplicationType.RobotManager3, out isLimited);
-            bool isRobotManager3ResoucesAccessible = license.CheckIsModuleLicensed((int)ApplicationType.RobotManager3, 
-                (int)ModuleType.ArchiveModule);
+            bool isRobotManager3FeatureLicensed = license.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isLimited);
+            bool isRobotManager3ResoucesAccessible = license.CheckIsModuleLicensed((int)ApplicationType.RobotManager, 
+                (int)ModuleType.Version3);
 
             return isRobotManager3FeatureLicensed && isRobotManager3ResoucesAccessible;
         }
@@ -25,13 +25,13 @@ namespace Lanbero.RobotManager.Server.Licensing
             }
 
             bool isLimited;
-            license.CheckIsApplicationLicensed((int)ApplicationType.RobotManager3, out isLimited);
+            license.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isLimited);
 
             if (isLimited)
                 return true; // Modules are not protectable in limited mode
 
-            bool isRobotManager3ResoucesAccessible = license.CheckIsModuleLicensed((int)ApplicationType.RobotManager3, (int)ModuleType.ArchiveModule);
-            bool isModuleLicensed = license.CheckIsModuleLicensed((int)ApplicationType.RobotManager3, (int)module);
+            bool isRobotManager3ResoucesAccessible = license.CheckIsModuleLicensed((int)ApplicationType.RobotManager, (int)ModuleType.Version3);
+            bool isModuleLicensed = license.CheckIsModuleLicensed((int)ApplicationType.RobotManager, (int)module);
 
             return isRobotManager3ResoucesAccessible && isModuleLicensed;
         }
@@ -74,7 +74,7 @@ namespace Lanbero.RobotManager.Server.Licensing
             }
 
             bool isLimited = true;
-            bool isRobotManager3FeatureLicensed = license.CheckIsApplicationLicensed((int)ApplicationType.RobotManager3, out isLimited);
+            bool isRobotManager3FeatureLicensed = license.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isLimited);
 
             if (isLimited)  // Limited mode does not support MediaCreator
                 return false;

@@ -11,7 +11,6 @@ using ClearCanvas.Dicom.Network;
 using log4net;
 using Lanbero.RobotManager.Server;
 using Lanbero.RobotManager.Server.Entities;
-using Lanbero.RobotManager.Server.Interaction;
 using Lanbero.RobotManager.Server.Licensing;
 
 namespace Lanbero.RobotManager.DataSources.DicomReceiver

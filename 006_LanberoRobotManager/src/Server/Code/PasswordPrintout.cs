@@ -76,7 +76,7 @@ namespace Lanbero.RobotManager.Server.Code
                     sop.PatientsBirthdate = pw.DateOfBirth;
                     sop.PatientId = pw.PatientID;
 
-                    Entities.Order order = new Order();
+                    order = new Order();
                     order.PatientName = pw.PatientName;
                     order.Password = pw.ThePassword;
                     order.SopInstances.Add(sop);

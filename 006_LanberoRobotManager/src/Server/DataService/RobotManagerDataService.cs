@@ -429,11 +429,11 @@ namespace Lanbero.RobotManager.Server.DataService
 
                     foreach (Medium medium in order.Mediums)
                     {
-                        medium.StateOrd = (int)StateOrd.BurningSuccessful;
+                        medium.StateOrd = (int)MediumJobStatusCodes.Success;
                         medium.Progress = 100;
                     }
                     order.Operation = Operation.ProcessingByBurnDevice;
-                    order.StateOrd = (int)StateOrd.Processed;
+                    order.StateOrd = (int)OrderState.InProgress;
 
                     database.SaveChanges();
                 }

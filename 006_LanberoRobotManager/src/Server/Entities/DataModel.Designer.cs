@@ -8,15 +8,15 @@ namespace Lanbero.RobotManager.Server.Entities {
     /// </summary>
     [global::System.Serializable()]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="DeviceBin")]
-    public class DeviceBin : global::System.Data.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="DeviceBin")]
+    public class DeviceBin : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
     {
         #region Primitive Properties
     
         /// <summary>
         /// There are no comments for Property DeviceBinId in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int DeviceBinId
         {
@@ -29,7 +29,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_DeviceBinId != value)
                 {
                     this.ReportPropertyChanging("DeviceBinId");
-                    _DeviceBinId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _DeviceBinId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("DeviceBinId");
                 }
             }
@@ -39,7 +39,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property IsInput in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public bool IsInput
         {
@@ -52,7 +52,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_IsInput != value)
                 {
                     this.ReportPropertyChanging("IsInput");
-                    _IsInput = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _IsInput = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("IsInput");
                 }
             }
@@ -62,7 +62,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property IsOutput in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public bool IsOutput
         {
@@ -75,7 +75,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_IsOutput != value)
                 {
                     this.ReportPropertyChanging("IsOutput");
-                    _IsOutput = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _IsOutput = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("IsOutput");
                 }
             }
@@ -85,7 +85,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property BinNumber in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int BinNumber
         {
@@ -98,7 +98,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_BinNumber != value)
                 {
                     this.ReportPropertyChanging("BinNumber");
-                    _BinNumber = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _BinNumber = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("BinNumber");
                 }
             }
@@ -108,7 +108,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property IsCurrentRoleOutput in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public bool IsCurrentRoleOutput
         {
@@ -121,7 +121,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_IsCurrentRoleOutput != value)
                 {
                     this.ReportPropertyChanging("IsCurrentRoleOutput");
-                    _IsCurrentRoleOutput = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _IsCurrentRoleOutput = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("IsCurrentRoleOutput");
                 }
             }
@@ -131,7 +131,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property Description in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Description
         {
@@ -144,7 +144,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_Description != value)
                 {
                     this.ReportPropertyChanging("Description");
-                    _Description = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _Description = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("Description");
                 }
             }
@@ -154,7 +154,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property CreatedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime CreatedDate
         {
@@ -167,7 +167,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_CreatedDate != value)
                 {
                     this.ReportPropertyChanging("CreatedDate");
-                    _CreatedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _CreatedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("CreatedDate");
                 }
             }
@@ -177,7 +177,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property LastModifiedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime LastModifiedDate
         {
@@ -190,7 +190,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_LastModifiedDate != value)
                 {
                     this.ReportPropertyChanging("LastModifiedDate");
-                    _LastModifiedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _LastModifiedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("LastModifiedDate");
                 }
             }
@@ -222,16 +222,16 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_DeviceBin_Device", "Device")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_DeviceBin_Device", "Device")]
         public Device Device
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device").Value = value;
             }
         }
         /// <summary>
@@ -239,17 +239,17 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<Device> DeviceReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<Device> DeviceReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Device>("RobotManagerDataModel.FK_DeviceBin_Device", "Device", value);
                 }
             }
         }
@@ -260,16 +260,16 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_DeviceBin_MediaSizeType", "MediaSizeType")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_DeviceBin_MediaSizeType", "MediaSizeType")]
         public MediaSizeType LoadedMediaSizeType
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType").Value = value;
             }
         }
         /// <summary>
@@ -277,17 +277,17 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<MediaSizeType> LoadedMediaSizeTypeReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<MediaSizeType> LoadedMediaSizeTypeReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<MediaSizeType>("RobotManagerDataModel.FK_DeviceBin_MediaSizeType", "MediaSizeType", value);
                 }
             }
         }
@@ -351,15 +351,15 @@ namespace Lanbero.RobotManager.Server.Entities {
     /// </summary>
     [global::System.Serializable()]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="Password")]
-    public class Password : global::System.Data.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="Password")]
+    public class Password : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
     {
         #region Primitive Properties
     
         /// <summary>
         /// There are no comments for Property PasswordID in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int PasswordID
         {
@@ -372,7 +372,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_PasswordID != value)
                 {
                     this.ReportPropertyChanging("PasswordID");
-                    _PasswordID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _PasswordID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PasswordID");
                 }
             }
@@ -382,7 +382,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property PatientName in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string PatientName
         {
@@ -395,7 +395,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_PatientName != value)
                 {
                     this.ReportPropertyChanging("PatientName");
-                    _PatientName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _PatientName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("PatientName");
                 }
             }
@@ -405,7 +405,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property DateOfBirth in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime DateOfBirth
         {
@@ -418,7 +418,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_DateOfBirth != value)
                 {
                     this.ReportPropertyChanging("DateOfBirth");
-                    _DateOfBirth = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _DateOfBirth = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("DateOfBirth");
                 }
             }
@@ -428,7 +428,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property PatientID in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string PatientID
         {
@@ -441,7 +441,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_PatientID != value)
                 {
                     this.ReportPropertyChanging("PatientID");
-                    _PatientID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _PatientID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("PatientID");
                 }
             }
@@ -451,7 +451,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property ThePassword in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string ThePassword
         {
@@ -464,7 +464,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_ThePassword != value)
                 {
                     this.ReportPropertyChanging("ThePassword");
-                    _ThePassword = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _ThePassword = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("ThePassword");
                 }
             }
@@ -474,7 +474,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property OrderID in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int OrderID
         {
@@ -487,7 +487,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_OrderID != value)
                 {
                     this.ReportPropertyChanging("OrderID");
-                    _OrderID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _OrderID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("OrderID");
                 }
             }
@@ -497,7 +497,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property CreatedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime CreatedDate
         {
@@ -510,7 +510,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_CreatedDate != value)
                 {
                     this.ReportPropertyChanging("CreatedDate");
-                    _CreatedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _CreatedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("CreatedDate");
                 }
             }
@@ -520,7 +520,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property LastModifiedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime LastModifiedDate
         {
@@ -533,7 +533,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_LastModifiedDate != value)
                 {
                     this.ReportPropertyChanging("LastModifiedDate");
-                    _LastModifiedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _LastModifiedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("LastModifiedDate");
                 }
             }
@@ -543,7 +543,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property OrderIdentifier in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string OrderIdentifier
         {
@@ -556,7 +556,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_OrderIdentifier != value)
                 {
                     this.ReportPropertyChanging("OrderIdentifier");
-                    _OrderIdentifier = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _OrderIdentifier = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("OrderIdentifier");
                 }
             }
@@ -631,15 +631,15 @@ namespace Lanbero.RobotManager.Server.Entities {
     /// </summary>
     [global::System.Serializable()]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="PasswordPrinter")]
-    public class PasswordPrinter : global::System.Data.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="PasswordPrinter")]
+    public class PasswordPrinter : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
     {
         #region Primitive Properties
     
         /// <summary>
         /// There are no comments for Property PasswordPrinterId in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int PasswordPrinterId
         {
@@ -652,7 +652,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_PasswordPrinterId != value)
                 {
                     this.ReportPropertyChanging("PasswordPrinterId");
-                    _PasswordPrinterId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _PasswordPrinterId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PasswordPrinterId");
                 }
             }
@@ -662,7 +662,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property Name in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Name
         {
@@ -675,7 +675,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_Name != value)
                 {
                     this.ReportPropertyChanging("Name");
-                    _Name = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _Name = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("Name");
                 }
             }
@@ -685,7 +685,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property IsSelected in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public bool IsSelected
         {
@@ -698,7 +698,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_IsSelected != value)
                 {
                     this.ReportPropertyChanging("IsSelected");
-                    _IsSelected = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _IsSelected = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("IsSelected");
                 }
             }
@@ -708,7 +708,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property CreatedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime CreatedDate
         {
@@ -721,7 +721,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_CreatedDate != value)
                 {
                     this.ReportPropertyChanging("CreatedDate");
-                    _CreatedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _CreatedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("CreatedDate");
                 }
             }
@@ -731,7 +731,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property LastModifiedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime LastModifiedDate
         {
@@ -744,7 +744,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_LastModifiedDate != value)
                 {
                     this.ReportPropertyChanging("LastModifiedDate");
-                    _LastModifiedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _LastModifiedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("LastModifiedDate");
                 }
             }
@@ -809,15 +809,15 @@ namespace Lanbero.RobotManager.Server.Entities {
     /// </summary>
     [global::System.Serializable()]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="PasswordPrintoutLabel")]
-    public class PasswordPrintoutLabel : global::System.Data.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="RobotManagerDataModel", Name="PasswordPrintoutLabel")]
+    public class PasswordPrintoutLabel : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject, ISupportsLastModifiedDate
     {
         #region Primitive Properties
     
         /// <summary>
         /// There are no comments for Property PasswordPrintoutLabelId in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int PasswordPrintoutLabelId
         {
@@ -830,7 +830,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_PasswordPrintoutLabelId != value)
                 {
                     this.ReportPropertyChanging("PasswordPrintoutLabelId");
-                    _PasswordPrintoutLabelId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _PasswordPrintoutLabelId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PasswordPrintoutLabelId");
                 }
             }
@@ -840,7 +840,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property CreatedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime CreatedDate
         {
@@ -853,7 +853,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_CreatedDate != value)
                 {
                     this.ReportPropertyChanging("CreatedDate");
-                    _CreatedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _CreatedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("CreatedDate");
                 }
             }
@@ -863,7 +863,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property LastModifiedDate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.DateTime LastModifiedDate
         {
@@ -876,7 +876,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_LastModifiedDate != value)
                 {
                     this.ReportPropertyChanging("LastModifiedDate");
-                    _LastModifiedDate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _LastModifiedDate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("LastModifiedDate");
                 }
             }
@@ -886,7 +886,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property LabelFilePath in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string LabelFilePath
         {
@@ -899,7 +899,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_LabelFilePath != value)
                 {
                     this.ReportPropertyChanging("LabelFilePath");
-                    _LabelFilePath = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _LabelFilePath = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("LabelFilePath");
                 }
             }
@@ -909,7 +909,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property Description in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Description
         {
@@ -922,7 +922,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_Description != value)
                 {
                     this.ReportPropertyChanging("Description");
-                    _Description = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                    _Description = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                     this.ReportPropertyChanged("Description");
                 }
             }
@@ -932,7 +932,7 @@ namespace Lanbero.RobotManager.Server.Entities {
         /// <summary>
         /// There are no comments for Property FileExists in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public bool FileExists
         {
@@ -945,7 +945,7 @@ namespace Lanbero.RobotManager.Server.Entities {
                 if (_FileExists != value)
                 {
                     this.ReportPropertyChanging("FileExists");
-                    _FileExists = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _FileExists = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("FileExists");
                 }
             }
@@ -977,18 +977,18 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_AETitle_CollectionPPL", "AETitle")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<AETitle> CollectionMediumAETitles
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_AETitle_CollectionPPL", "AETitle")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<AETitle> CollectionMediumAETitles
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_CollectionPPL", "AETitle");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_CollectionPPL", "AETitle");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_CollectionPPL", "AETitle", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_CollectionPPL", "AETitle", value);
                 }
             }
         }
@@ -999,18 +999,18 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_AETitle_PatientPPL", "AETitle")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<AETitle> PatientMediumAETitles
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_AETitle_PatientPPL", "AETitle")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<AETitle> PatientMediumAETitles
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_PatientPPL", "AETitle");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_PatientPPL", "AETitle");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_PatientPPL", "AETitle", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<AETitle>("RobotManagerDataModel.FK_AETitle_PatientPPL", "AETitle", value);
                 }
             }
         }
@@ -1021,18 +1021,18 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_Client_BackupMediumPPL", "Client")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<Client> BackupMediumClients
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_Client_BackupMediumPPL", "Client")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<Client> BackupMediumClients
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Client>("RobotManagerDataModel.FK_Client_BackupMediumPPL", "Client");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Client>("RobotManagerDataModel.FK_Client_BackupMediumPPL", "Client");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Client>("RobotManagerDataModel.FK_Client_BackupMediumPPL", "Client", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Client>("RobotManagerDataModel.FK_Client_BackupMediumPPL", "Client", value);
                 }
             }
         }
@@ -1043,18 +1043,18 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_Client_MediumPPL", "Client")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<Client> Clients
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_Client_MediumPPL", "Client")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<Client> Clients
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Client>("RobotManagerDataModel.FK_Client_MediumPPL", "Client");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Client>("RobotManagerDataModel.FK_Client_MediumPPL", "Client");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Client>("RobotManagerDataModel.FK_Client_MediumPPL", "Client", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Client>("RobotManagerDataModel.FK_Client_MediumPPL", "Client", value);
                 }
             }
         }
@@ -1065,18 +1065,18 @@ namespace Lanbero.RobotManager.Server.Entities {
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_Order_PasswordPrintoutLabel", "Order")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<Order> Orders
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("RobotManagerDataModel", "FK_Order_PasswordPrintoutLabel", "Order")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<Order> Orders
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Order>("RobotManagerDataModel.FK_Order_PasswordPrintoutLabel", "Order");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Order>("RobotManagerDataModel.FK_Order_PasswordPrintoutLabel", "Order");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Order>("RobotManagerDataModel.FK_Order_PasswordPrintoutLabel", "Order", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Order>("RobotManagerDataModel.FK_Order_PasswordPrintoutLabel", "Order", value);
                 }
             }
         }

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Data.Services;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 namespace Lanbero.RobotManager.Server.Entities
 {

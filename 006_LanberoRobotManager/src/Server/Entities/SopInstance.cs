@@ -1,14 +1,13 @@
 using System;
 using System.ComponentModel;
-using System.Data.Objects;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.IO;
 using System.ServiceModel.Web;
 using System.Runtime.Serialization;
 
 using System.Xml.Serialization;
 
-using Lanbero.RobotDevice.Debug;
 using Lanbero.RobotDevice;
 
 using ClearCanvas.Dicom;

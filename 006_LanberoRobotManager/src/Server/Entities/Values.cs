@@ -1,8 +1,7 @@
 using System;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Runtime.Serialization;
 
-using Lanbero.RobotDevice.Debug;
 using Lanbero.RobotDevice;
 
 using log4net;

@@ -7,7 +7,7 @@ using System.Windows.Data;
 namespace Lanbero.RobotManager.Server.Manager
 {
     [DataContract]
-    public class LogItem
+    public class LogItem : Lanbero.Library.Logging.ILogItem
     {
         #region Public Properties
         [DataMember(EmitDefaultValue = false)]
