@@ -442,10 +442,11 @@ namespace Lanbero.LabelEditor.Code
                                                 // The decimal separator picks the culture: 12,5 is
                                                 // parsed with German rules and 12.5 with the
                                                 // invariant culture, both giving 12.5. Save always
-                                                // writes the dot form.
+                                                // writes the dot form, and a whole number (700)
+                                                // without a separator.
                                                 if (width.Contains(","))
                                                     labelWidth = Double.Parse(width, CultureInfo.GetCultureInfo("de-de"));
-                                                if (width.Contains("."))
+                                                else
                                                     labelWidth = Double.Parse(width, CultureInfo.InvariantCulture);
                                             }
 
@@ -454,8 +455,7 @@ namespace Lanbero.LabelEditor.Code
                                                 string height = reader1.ReadElementString();
                                                 if (height.Contains(","))
                                                     labelHeight = Double.Parse(height, CultureInfo.GetCultureInfo("de-de"));
-
-                                                if (height.Contains("."))
+                                                else
                                                     labelHeight = Double.Parse(height, CultureInfo.InvariantCulture);
 
                                                 // Leaving the inner loop after Height returns
