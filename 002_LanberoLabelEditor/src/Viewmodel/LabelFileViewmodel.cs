@@ -28,6 +28,13 @@ namespace Lanbero.LabelEditor.Viewmodel
                 if (e.PropertyName == "IsChanged")
                     OnPropertyChanged("IsFileChanged");
             };
+            // A new label size (the size window) is a change too. New and Load set the size before
+            // they mark the label unchanged.
+            _mainWindowViewmodel.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "LabelWidth" || e.PropertyName == "LabelHeight")
+                    _designerCanvasViewmodel.IsChanged = true;
+            };
         }
 
         #region Properties
