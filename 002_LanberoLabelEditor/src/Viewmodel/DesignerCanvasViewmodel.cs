@@ -338,6 +338,8 @@ namespace Lanbero.LabelEditor.Viewmodel
             {
                 AddLoadedItem(item);
             }
+            // Undoing an add or a delete changes which fields and tables are on the canvas.
+            UpdateUsedProperties();
         }
 
         /// <summary>
@@ -424,9 +426,24 @@ namespace Lanbero.LabelEditor.Viewmodel
                 }
             }
             SelectedItem = null;
+            // The fields and tables of deleted dynamic items are offered again.
+            UpdateUsedProperties();
             // Notifies listeners of the whole collection property besides the per-item
             // CollectionChanged events.
             OnPropertyChanged("DesignerItemViewmodels");
+        }
+
+        /// <summary>
+        /// Marks each field and table as used when a dynamic item on the canvas shows it, and as
+        /// free otherwise. Items are matched by PropertyName, because an item restored by undo or
+        /// redo holds a copy of its field.
+        /// </summary>
+        private void UpdateUsedProperties()
+        {
+            foreach (PropertyItem field in _PropertyItems)
+                field.IsUsed = _DesignerItemViewmodels.OfType<DynamicTextLabelViewmodel>().Any(i => i.PropertyType != null && i.PropertyType.PropertyName == field.PropertyName);
+            foreach (PropertyTableItem table in _PropertyTableItems)
+                table.IsUsed = _DesignerItemViewmodels.OfType<DynamicTableViewmodel>().Any(i => i.PropertyType != null && i.PropertyType.PropertyName == table.PropertyName);
         }
 
         /// <summary>
