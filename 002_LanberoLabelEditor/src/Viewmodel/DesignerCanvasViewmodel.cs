@@ -96,6 +96,13 @@ namespace Lanbero.LabelEditor.Viewmodel
         /// History stack
         /// </summary>
         private History History;
+
+        /// <summary>
+        /// True while a z-order move renumbers several items. The move pushed one history entry
+        /// before, and the pushes of the items' ZIndex setters are left out, so one undo restores
+        /// the whole order.
+        /// </summary>
+        private bool _IsMovingZOrder = false;
         #endregion
 
         #region Constructor
@@ -290,7 +297,8 @@ namespace Lanbero.LabelEditor.Viewmodel
         {
             // Items ask for a snapshot before they change themselves, so an undo returns to the
             // state before that change; in loading mode HistoryDo does nothing.
-            HistoryDo();
+            if (!_IsMovingZOrder)
+                HistoryDo();
         }
 
         /// <summary>
@@ -569,6 +577,7 @@ namespace Lanbero.LabelEditor.Viewmodel
             // The snapshot is pushed before the single-selection check, so a push happens even
             // when nothing moves.
             HistoryDo();
+            _IsMovingZOrder = true;
             //should not execute this command when the canvas is empty
             IEnumerable<DesignerItemViewmodel> itemList = _DesignerItemViewmodels.Where(i => i.IsSelected);
             // Only a lone selected item is moved. Count re-evaluates the lazy Where over the
@@ -580,6 +589,7 @@ namespace Lanbero.LabelEditor.Viewmodel
                     MoveToFront(item);
                 }
             }
+            _IsMovingZOrder = false;
         }
 
         /// <summary>
@@ -626,6 +636,7 @@ namespace Lanbero.LabelEditor.Viewmodel
         public void MoveToBackCommandHandler(object sender, ExecutedRoutedEventArgs e)
         {
             HistoryDo();
+            _IsMovingZOrder = true;
             // Counts the selected items so the move runs only when exactly one is selected.
             int selectedCount = 0;
             foreach (DesignerItemViewmodel item in _DesignerItemViewmodels)
@@ -645,6 +656,7 @@ namespace Lanbero.LabelEditor.Viewmodel
                     }
                 }
             }
+            _IsMovingZOrder = false;
         }
 
         /// <summary>
@@ -689,6 +701,7 @@ namespace Lanbero.LabelEditor.Viewmodel
         public void MoveForwardCommandHandler(object sender, ExecutedRoutedEventArgs e)
         {
             HistoryDo();
+            _IsMovingZOrder = true;
             // As with moving to the back, the move runs only for exactly one selected item.
             int selectedCount = 0;
             foreach (DesignerItemViewmodel item in _DesignerItemViewmodels)
@@ -708,6 +721,7 @@ namespace Lanbero.LabelEditor.Viewmodel
                     }
                 }
             }
+            _IsMovingZOrder = false;
         }
 
         /// <summary>
@@ -758,12 +772,14 @@ namespace Lanbero.LabelEditor.Viewmodel
         public void MoveBackwardCommandHandler(object sender, ExecutedRoutedEventArgs e)
         {
             HistoryDo();
+            _IsMovingZOrder = true;
             //should not execute this command when the canvas is empty
             if (_DesignerItemViewmodels.Where(i => i.IsSelected).Count() == 1)
             {
                 // First returns the single selected item that the count has just confirmed.
                 MoveBackward(_DesignerItemViewmodels.First(i => i.IsSelected));
             }
+            _IsMovingZOrder = false;
         }
 
         /// <summary>
