@@ -3,8 +3,8 @@
  * ContentPresenter (its look comes from the item data templates) placed by the item's X, Y, size,
  * ZIndex and Visibility, and writes the laid-out size back to the item. When the viewmodel carries
  * a dynamic data resolver (rendering for a medium), dynamic texts and tables are filled from it.
- * In design mode a click selects an item (Ctrl adds to the selection) and dragging moves it.
- * Cleanup detaches everything.
+ * In design mode a click selects an item (Ctrl adds to the selection) and dragging moves it;
+ * dragging the bottom right corner of a resizable item resizes it. Cleanup detaches everything.
  */
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,10 @@ namespace Lanbero.LabelEditor.View
         private DesignerItemViewmodel _draggedItem;
         private Point _dragStart;
         private bool _dragHistoryPushed;
+        private bool _resizing;
+
+        /// <summary>Size of the bottom right corner of an item that resizes it when dragged.</summary>
+        private const double ResizeCornerSize = 8;
 
         public DesignerCanvasView()
         {
@@ -82,6 +86,7 @@ namespace Lanbero.LabelEditor.View
             {
                 view.Cursor = Cursors.SizeAll;
                 view.MouseLeftButtonDown += ItemMouseLeftButtonDown;
+                view.MouseMove += (s, e) => view.Cursor = IsOnResizeCorner(view, e) ? Cursors.SizeNWSE : Cursors.SizeAll;
             }
             _itemViews[item] = view;
             Children.Add(view);
@@ -147,7 +152,8 @@ namespace Lanbero.LabelEditor.View
                     other.IsSelected = false;
             }
             item.IsSelected = true;
-            if (item.IsMoveable)
+            _resizing = IsOnResizeCorner(sender as ContentPresenter, e);
+            if (item.IsMoveable || _resizing)
             {
                 _draggedItem = item;
                 _dragStart = e.GetPosition(this);
@@ -155,6 +161,29 @@ namespace Lanbero.LabelEditor.View
                 CaptureMouse();
             }
             e.Handled = true;
+        }
+
+        private static bool IsOnResizeCorner(ContentPresenter view, MouseEventArgs e)
+        {
+            Point position = e.GetPosition(view);
+            return ((DesignerItemViewmodel)view.Content).IsResizable &&
+                position.X >= view.ActualWidth - ResizeCornerSize && position.Y >= view.ActualHeight - ResizeCornerSize;
+        }
+
+        /// <summary>
+        /// Moves the bottom right corner of the item by the shift. An automatic (NaN) size starts
+        /// from the laid-out size. A rounded text keeps its centre and grows by its radius.
+        /// </summary>
+        private static void Resize(DesignerItemViewmodel item, Vector shift)
+        {
+            RoundedTextLabelViewmodel rounded = item as RoundedTextLabelViewmodel;
+            if (rounded != null)
+            {
+                rounded.Radius = Math.Max(1, rounded.Radius + shift.X);
+                return;
+            }
+            item.Width = Math.Max(1, (double.IsNaN(item.Width) ? item.ActualWidth : item.Width) + shift.X);
+            item.Height = Math.Max(1, (double.IsNaN(item.Height) ? item.ActualHeight : item.Height) + shift.Y);
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
@@ -181,8 +210,15 @@ namespace Lanbero.LabelEditor.View
                 _viewmodel.HistoryDo();
                 _dragHistoryPushed = true;
             }
-            _draggedItem.X += shift.X;
-            _draggedItem.Y += shift.Y;
+            if (_resizing)
+            {
+                Resize(_draggedItem, shift);
+            }
+            else
+            {
+                _draggedItem.X += shift.X;
+                _draggedItem.Y += shift.Y;
+            }
             _dragStart = position;
         }
 
