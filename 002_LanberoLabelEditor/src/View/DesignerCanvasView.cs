@@ -33,6 +33,9 @@ namespace Lanbero.LabelEditor.View
 
         public DesignerCanvasView()
         {
+            // Taking the focus on a click ends an edit in the property tool bar, so it is written
+            // to the item before the selection changes.
+            Focusable = true;
             DataContextChanged += OnDataContextChanged;
         }
 
@@ -146,6 +149,7 @@ namespace Lanbero.LabelEditor.View
         private void ItemMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             DesignerItemViewmodel item = (sender as ContentPresenter).Content as DesignerItemViewmodel;
+            Focus();
             if ((Keyboard.Modifiers & ModifierKeys.Control) == 0)
             {
                 foreach (DesignerItemViewmodel other in _viewmodel.DesignerItemViewmodels.Where(i => i != item && i.IsSelected))
@@ -191,6 +195,7 @@ namespace Lanbero.LabelEditor.View
             base.OnMouseLeftButtonDown(e);
             if (_viewmodel != null && _viewmodel.UsingMode == ViewmodelUsingMode.DesignMode)
             {
+                Focus();
                 foreach (DesignerItemViewmodel item in _viewmodel.DesignerItemViewmodels.Where(i => i.IsSelected))
                     item.IsSelected = false;
             }

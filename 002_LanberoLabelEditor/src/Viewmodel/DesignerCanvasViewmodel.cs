@@ -212,6 +212,11 @@ namespace Lanbero.LabelEditor.Viewmodel
                 case "ZIndex":
                     OnUpdateZOrder();       
                     break;
+                // A dynamic text or table given another field (property tool bar) frees the old
+                // one and takes the new one.
+                case "PropertyType":
+                    UpdateUsedProperties();
+                    break;
             }
             // Every item property change, selection included, marks the canvas as changed.
             IsChanged = true;

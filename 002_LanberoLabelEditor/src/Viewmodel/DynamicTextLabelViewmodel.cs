@@ -33,6 +33,13 @@ namespace Lanbero.LabelEditor.Viewmodel
                 RaiseDoHistoryPush();
                 _PropertyType = value;
                 OnPropertyChanged("PropertyType");
+                // The editor shows the field by its description (a rendered label by its value);
+                // set with the field, it is part of the same history entry.
+                if (value != null)
+                {
+                    _Text = value.Description;
+                    OnPropertyChanged("Text");
+                }
             }
         }
     }
