@@ -1,11 +1,14 @@
 /*
  * Tests of the label editor parts that run without WPF: the dynamic data the server hands in for
  * fields and tables, a table definition through the label file's serializer, and the interface
- * texts in both languages.
+ * texts in both languages, those the main window names included.
  */
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Runtime.Serialization;
 using Lanbero.LabelEditor.Code;
 using Lanbero.LabelEditor.Viewmodel;
@@ -89,5 +92,16 @@ public class LabelEditorTests
         {
             LocalizeDictionary.Instance.Culture = before;
         }
+    }
+
+    [Fact]
+    public void MainWindow_NamesOnlyTextsTheTranslationsHold()
+    {
+        string xaml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MainWindow.xaml"));
+        List<string> keys = Regex.Matches(xaml, @"code:ResourceString (\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+
+        Assert.Contains("MainWindowMenuItemFile", keys);
+        Assert.Contains("PropertyToolBarStatTextTextColor", keys);
+        Assert.Empty(keys.Where(key => string.IsNullOrEmpty(Globalization.GetLocalizedString(key))));
     }
 }
