@@ -136,8 +136,9 @@ namespace Lanbero.RobotManager.Server
                 Logger.InfoFormat("License: DongleKey: '{0}'", dLicense.DongleKeyText);
                 Logger.InfoFormat("License: ModuleKey: '{0}'", dLicense.ModuleKeyText);
 
-                bool isAppLicensed;
-                License.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isAppLicensed);
+                bool isDemoMode;
+                License.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isDemoMode);
+                bool isAppLicensed = !isDemoMode;
 
                 if (isAppLicensed == false)
                 {
@@ -645,7 +646,7 @@ namespace Lanbero.RobotManager.Server
 
             Logger.DebugFormat("ConnectionString is '{0}'", MaskPassword(conectionstring.ConnectionString));
 
-            if (conectionstring.ProviderName == "System.Data.SqlClient")
+            if (conectionstring.ProviderName == "System.Data.SqlClient" || conectionstring.ProviderName == "MySql.Data.MySqlClient")
             {
                 Logger.DebugFormat("Database provider is '{0}'", conectionstring.ProviderName);
                 entityStringBuilder.Provider = conectionstring.ProviderName;
@@ -745,11 +746,11 @@ namespace Lanbero.RobotManager.Server
         {
             LoadDLLDependency("ClearCanvas.Common", null);
             LoadDLLDependency("ClearCanvas.Dicom", null);
-            LoadDLLDependency("Ionic.Zip", null);
-            LoadDLLDependency("MigraDoc.DocumentObjectModel-WPF", null);
-            LoadDLLDependency("MigraDoc.Rendering-WPF", null);
-            LoadDLLDependency("MigraDoc.RtfRendering-WPF", null);
-            LoadDLLDependency("PdfSharp-WPF", null);
+            LoadDLLDependency("DotNetZip", null);
+            LoadDLLDependency("MigraDoc.DocumentObjectModel", null);
+            LoadDLLDependency("MigraDoc.Rendering", null);
+            LoadDLLDependency("MigraDoc.RtfRendering", null);
+            LoadDLLDependency("PdfSharp", null);
             LoadDLLDependency("Lanbero.LabelEditor", null);
             LoadDLLDependency("Lanbero.Library", null);
             LoadDLLDependency("System.Data.SqlServerCe", null);
