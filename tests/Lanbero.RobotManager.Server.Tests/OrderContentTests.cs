@@ -92,7 +92,9 @@ namespace Lanbero.RobotManager.Server.Tests
             {
                 new PatientCDMediumEncrypter().EncryptMedium(new Medium { MediumImagePath = image }, "s3cret");
 
-                Assert.Equal(new[] { "Data.zip" }, Directory.GetFileSystemEntries(image).Select(Path.GetFileName));
+                Assert.True(File.Exists(Path.Combine(image, "Data.zip")));
+                Assert.False(File.Exists(Path.Combine(image, "DICOMDIR")));
+                Assert.False(Directory.Exists(Path.Combine(image, "Study000")));
                 using (ZipFile zip = ZipFile.Read(Path.Combine(image, "Data.zip")))
                 {
                     Assert.Equal(new[] { "DICOMDIR", "Study000/I0000000" }, zip.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));

@@ -268,6 +268,7 @@ namespace Lanbero.RobotManager.Server
                                 {
                                     backupMedOrder.Operation = Operation.DataCollected;
                                     SaveCurrentOperationToDB(backupMedOrder.OrderId, Operation.DataCollected);
+                                    ClosingOrdersCounter++;
                                     CloseOrder(backupMedOrder);
                                     backupMedOrder = CreateNewBackupMediumOrder(client);
                                 }

@@ -344,11 +344,8 @@ namespace Lanbero.RobotManager.Server
                             Database.SaveChanges();
 
                             Logger.Info("Order retries to create mediums and content.");
-                            new Thread(o => CreateAndSubmitNewMedia(o))
-                                {
-                                    Priority = ThreadPriority.BelowNormal,
-                                    Name = string.Format("Process Order [{0}]", retriedOrder.Identifier)
-                                }.Start(retriedOrder);
+                            ClosingOrdersCounter++;
+                            CloseOrder(retriedOrder);
                         }
                         if (retriedOrder.Operation == Operation.ProcessedByBurnDevice ||
                             retriedOrder.Operation == Operation.ProcessingByBurnDevice ||

@@ -263,19 +263,21 @@ namespace Lanbero.RobotManager.Server {
 				Device device = db.Devices.Include("DeviceBins").Include("DeviceBins.LoadedMediaSizeType").Where(dev => dev.IsSelected).FirstOrDefault();
 				if (device != null) {
 					// Use a bin loaded with the needed media size, otherwise remember the bin with the biggest media
-					DeviceBin selectedBin = device.DeviceBins.FirstOrDefault(); // Init
+					DeviceBin selectedBin = null; // Init
 					foreach (DeviceBin bin in device.DeviceBins) {
-						if (!bin.IsCurrentRoleOutput) {
+						if (!bin.IsCurrentRoleOutput && bin.LoadedMediaSizeType != null) {
 							if (bin.LoadedMediaSizeType == mediaSizeType) {
 								return mediaSizeType;
 							}
-							if (bin.LoadedMediaSizeType.SizeInMb > selectedBin.LoadedMediaSizeType.SizeInMb) {
+							if (selectedBin == null || bin.LoadedMediaSizeType.SizeInMb > selectedBin.LoadedMediaSizeType.SizeInMb) {
 								selectedBin = bin;
 							}
 						}
 					}
 					// No bin with the needed medium size. Use biggest medium possible.
-					return selectedBin.LoadedMediaSizeType;
+					if (selectedBin != null) {
+						return selectedBin.LoadedMediaSizeType;
+					}
 				}
 			}
 			return client.BackupMediumSizeType;

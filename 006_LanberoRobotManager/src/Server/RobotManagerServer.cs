@@ -56,6 +56,10 @@ namespace Lanbero.RobotManager.Server
                 MainDir = GetMainDirFromRegistry();
                 LoadDLLDependencies();
 
+                // PDFsharp takes the Windows fonts under Windows and its own fail-safe fonts where it finds none.
+                PdfSharp.Fonts.GlobalFontSettings.UseWindowsFontsUnderWindows = true;
+                PdfSharp.Fonts.GlobalFontSettings.FallbackFontResolver = new PdfSharp.Snippets.Font.FailsafeFontResolver();
+
                 // create database - this will start up sqlserver
                 EntityConnectionString = BuildEntityConnectionString().ConnectionString;
                 Database = new RobotManagerEntities(EntityConnectionString);
@@ -263,7 +267,7 @@ namespace Lanbero.RobotManager.Server
             }
 
             // create standard label-template
-            var standardCoverFormat = Database.CoverFormats.FirstOrDefault(cf => cf.LabelFilePath.ToLower() == DefaultDiscLabelPath);
+            var standardCoverFormat = Database.CoverFormats.FirstOrDefault(cf => cf.LabelFilePath.ToLower() == DefaultDiscLabelPath.ToLower());
             if (standardCoverFormat == null)
             {
                 // set other standard labels to not standard (maybe the label-file was moved and the default one does not exist anymore)
@@ -296,7 +300,7 @@ namespace Lanbero.RobotManager.Server
             // create standard password-printout-label 
             var standardPaswordPrintoutLabel =
                 Database.PasswordPrintoutLabels.FirstOrDefault(
-                    pl => pl.LabelFilePath.ToLower() == DefaultPasswordPrintoutLabelPath);
+                    pl => pl.LabelFilePath.ToLower() == DefaultPasswordPrintoutLabelPath.ToLower());
             if (standardPaswordPrintoutLabel == null)
             {
                 //   set other standard labels to not standard (maybe the label-file was moved and the default one does not exist anymore)

@@ -128,7 +128,7 @@ namespace Lanbero.RobotManager.DataSources.DicomReceiver
 
 		public void StartListening(string AETitle, IEnumerable<Int32> ports)
 		{
-			StartListening(AETitle, ports, new List<DicomPresContext>());
+			StartListening(AETitle, ports, _AcceptedPresentationContexts);
 		}
 
 		public void StartListening(string AETitle, IEnumerable<Int32> ports, IList<DicomPresContext> presentationContexts)
@@ -174,6 +174,7 @@ namespace Lanbero.RobotManager.DataSources.DicomReceiver
 			{
 				DicomServer.StopListening(listeningPort);
 			}
+			_ListeningPorts.Clear();
 		}
 		protected virtual void OnConnectionEstablished(DicomServer server, ServerAssociationParameters associationParameters)
 		{
@@ -299,7 +300,7 @@ namespace Lanbero.RobotManager.DataSources.DicomReceiver
 					sopInstance.SetTempStorageLocation(currentTempStorageLocation);
 
 					var receivedDataDirectory = order.ReceivedDataDirectory;
-					sopInstance.FilePath = currentTempStorageLocation.Replace(receivedDataDirectory, string.Empty).TrimEnd(new char[] { '\\' });
+					sopInstance.FilePath = currentTempStorageLocation.Replace(receivedDataDirectory, string.Empty).TrimStart(new char[] { '\\' });
 					System.IO.FileInfo fileInfo = new System.IO.FileInfo(currentTempStorageLocation);
 					if (fileInfo != null)
 					{

@@ -1,0 +1,100 @@
+/*
+ * The server's DICOM receiver on the started server: images sent with storescu on the medium types'
+ * ports are stored and dispatched into orders; refused associations and unmapped ports.
+ */
+using System.IO;
+using System.Linq;
+using Lanbero.RobotManager.Server.Entities;
+using Xunit;
+
+namespace Lanbero.RobotManager.Server.Tests
+{
+    [Collection("Server")]
+    public class DicomReceivingTests
+    {
+        private readonly ServerFixture server;
+
+        public DicomReceivingTests(ServerFixture server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void PatientPort_StoresEachImageAndGathersAPatientsImagesInOneOrder()
+        {
+            ServerFixture.AddAETitle("RECV", 3600, false);
+            string folder = Path.Combine(server.Images, "recv");
+            int stored = Dicom.Send(ServerFixture.PatientPort, "RECV",
+                Dicom.Image(folder, "RECV^ANNA", "R1", "1.9.1", "1.9.1.1", "1.9.1.1.1"),
+                Dicom.Image(folder, "RECV^ANNA", "R1", "1.9.1", "1.9.1.1", "1.9.1.1.2"),
+                Dicom.Image(folder, "RECV^BERT", "R2", "1.9.2", "1.9.2.1", "1.9.2.1.1"));
+            Assert.Equal(3, stored);
+
+            Order anna = ServerFixture.FindOrder(o => o.PatientId == "R1");
+            Order bert = ServerFixture.FindOrder(o => o.PatientId == "R2");
+            Assert.NotEqual(anna.OrderId, bert.OrderId);
+            Assert.True(anna.MediumType.IsPatientMedium);
+            Assert.Equal(OrderState.InProgress, anna.State);
+            Assert.Equal(Operation.CollectingData, anna.Operation);
+            Assert.Equal("RECV", anna.AETile);
+            Assert.True(anna.Client.IsSuperClient);
+            Assert.Equal(2, anna.TotalSopCount);
+            Assert.Equal(new[] { "1.9.1.1.1", "1.9.1.1.2" }, anna.SopInstances.Select(s => s.SopInstanceUid).OrderBy(u => u));
+            foreach (SopInstance sop in anna.SopInstances)
+            {
+                Assert.Equal(Path.Combine("1.9.1", sop.SopInstanceUid + ".dcm"), sop.FilePath.Replace('\\', '/'));
+                Assert.True(File.Exists(sop.GetFullFilepath()), sop.GetFullFilepath());
+                Assert.Equal(new FileInfo(sop.GetFullFilepath()).Length, sop.SizeOnDisk);
+            }
+        }
+
+        [Fact]
+        public void CollectionPort_GathersTheImagesOfSeveralPatientsInOneOrder()
+        {
+            ServerFixture.AddAETitle("COLL", 3600, false);
+            string folder = Path.Combine(server.Images, "coll");
+            int stored = Dicom.Send(ServerFixture.CollectionPort, "COLL",
+                Dicom.Image(folder, "COLL^ANNA", "C1", "1.8.1", "1.8.1.1", "1.8.1.1.1"),
+                Dicom.Image(folder, "COLL^BERT", "C2", "1.8.2", "1.8.2.1", "1.8.2.1.1"));
+            Assert.Equal(2, stored);
+
+            Order order = ServerFixture.FindOrder(o => o.AETile == "COLL");
+            Assert.True(order.MediumType.IsCollectionMedium);
+            Assert.Equal(new[] { "C1", "C2" }, order.SopInstances.Select(s => s.PatientId).OrderBy(p => p));
+        }
+
+        [Fact]
+        public void RefusedWhileTheReceiverRejectsAllData_AndStoreFailsOnAPortMappedToNoMediumType()
+        {
+            // As the server does when its time-limited licence has expired.
+            RobotManagerServer.DicomReceiver.RejectAllIncomingData = true;
+            try
+            {
+                Assert.False(Dicom.Echo(ServerFixture.PatientPort, "REFUSED"));
+            }
+            finally
+            {
+                RobotManagerServer.DicomReceiver.RejectAllIncomingData = false;
+            }
+            Assert.True(Dicom.Echo(ServerFixture.PatientPort, "REFUSED"));
+
+            // The receiver goes offline and back online, here with one port more than the mappings name.
+            var receiver = RobotManagerServer.DicomReceiver;
+            receiver.StopListening();
+            Assert.False(receiver.IsListening);
+            Assert.False(Dicom.Echo(ServerFixture.PatientPort, "REFUSED"));
+            receiver.StartListening(Dicom.ServerAE, new[] { ServerFixture.PatientPort, ServerFixture.CollectionPort, ServerFixture.BackupPort, 11119 });
+            try
+            {
+                Assert.Equal(0, Dicom.Send(11119, "UNMAPPED", Dicom.Image(Path.Combine(server.Images, "unmapped"), "NONE^NONE", "U1", "1.7.1", "1.7.1.1", "1.7.1.1.1")));
+                Assert.Null(ServerFixture.FindOrder(o => o.PatientId == "U1"));
+            }
+            finally
+            {
+                receiver.StopListening();
+                receiver.StartListening(Dicom.ServerAE, new[] { ServerFixture.PatientPort, ServerFixture.CollectionPort, ServerFixture.BackupPort });
+            }
+            Assert.True(Dicom.Echo(ServerFixture.PatientPort, "REFUSED"));
+        }
+    }
+}
