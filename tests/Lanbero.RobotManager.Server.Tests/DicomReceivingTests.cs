@@ -22,7 +22,7 @@ namespace Lanbero.RobotManager.Server.Tests
         [Fact]
         public void PatientPort_StoresEachImageAndGathersAPatientsImagesInOneOrder()
         {
-            ServerFixture.AddAETitle("RECV", 3600, false);
+            ServerFixture.AddAETitle("RECV", 10, false);
             string folder = Path.Combine(server.Images, "recv");
             int stored = Dicom.Send(ServerFixture.PatientPort, "RECV",
                 Dicom.Image(folder, "RECV^ANNA", "R1", "1.9.1", "1.9.1.1", "1.9.1.1.1"),
@@ -51,7 +51,7 @@ namespace Lanbero.RobotManager.Server.Tests
         [Fact]
         public void CollectionPort_GathersTheImagesOfSeveralPatientsInOneOrder()
         {
-            ServerFixture.AddAETitle("COLL", 3600, false);
+            ServerFixture.AddAETitle("COLL", 10, false);
             string folder = Path.Combine(server.Images, "coll");
             int stored = Dicom.Send(ServerFixture.CollectionPort, "COLL",
                 Dicom.Image(folder, "COLL^ANNA", "C1", "1.8.1", "1.8.1.1", "1.8.1.1.1"),

@@ -143,6 +143,39 @@ namespace Lanbero.RobotManager.Server.Tests
                 });
                 db.SaveChanges();
             }
+            // The server looks for new AE titles at most once a second.
+            Thread.Sleep(1100);
+        }
+
+        /// <summary>
+        /// Sends a patient's images from an AE title with a 2 s timeout and waits until the order is closed
+        /// and its media are built: the label step after that needs WPF, so under Mono the order fails there.
+        /// </summary>
+        public Order SendAndWaitUntilMediaBuilt(string aeTitle, string patientId, bool encrypted, int images)
+        {
+            AddAETitle(aeTitle, 2, encrypted);
+            string folder = Path.Combine(Images, patientId);
+            string uid = "2." + string.Join(".", patientId.Select(c => (int)c));
+            string[] files = Enumerable.Range(1, images).Select(i => Dicom.Image(folder, patientId + "^TEST", patientId, uid, uid + ".1", uid + ".1." + i)).ToArray();
+            Assert.Equal(images, Dicom.Send(PatientPort, aeTitle, files));
+            Order order = null;
+            WaitUntil(() => (order = FindOrder(o => o.PatientId == patientId)).State == OrderState.Failed, 90, "the media of " + patientId);
+            Assert.Equal(Operation.CreatingLabel, order.Operation);
+            return order;
+        }
+
+        /// <summary>
+        /// The label step as it ends where WPF runs: each medium's label image written and the step
+        /// recorded; then the operator's replay resumes the order from there.
+        /// </summary>
+        public static void ReplayFromLabelCreated(Order order)
+        {
+            foreach (Medium medium in order.Mediums)
+            {
+                if (Directory.Exists(medium.MediumImagePath))
+                    File.WriteAllBytes(medium.LabelFilePath, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            }
+            ChangeOrder(order.OrderId, o => { o.Operation = Operation.LabelCreated; o.State = OrderState.Replay; });
         }
 
         public static void WaitUntil(Func<bool> condition, int seconds, string what)

@@ -381,11 +381,12 @@ namespace Lanbero.RobotManager.Server
             Filename = filename;
 
             document = new MigraDoc.DocumentObjectModel.Document();
-            document.DefaultPageSetup.PageFormat = MigraDoc.DocumentObjectModel.PageFormat.A4;
             document.Info.Title = "Created by Hipax Robot Manager 2010";
             document.Info.Author = "Hipax Robot Manager";
 
             section = document.AddSection();
+            // MigraDoc 6 keeps the document's default page setup fixed: the section takes the format.
+            section.PageSetup.PageFormat = MigraDoc.DocumentObjectModel.PageFormat.A4;
             paragraph = section.AddParagraph();
 
             paragraph.Format.Font.Color = MigraDoc.DocumentObjectModel.Colors.Black;

@@ -94,7 +94,7 @@ namespace Lanbero.RobotManager.Server
                 var outtimeOrder = (from o in orders
                                     where o.LastDataReceivedAt.HasValue
                                         && DateTime.Now > o.LastDataReceivedAt.Value.AddSeconds(o.TimeoutInSecs)
-                                        && o.State == OrderState.InProgress
+                                        && (o.State == OrderState.InProgress || o.State == OrderState.Aborting)
 
                                     orderby o.Operation
                                     select o).FirstOrDefault();

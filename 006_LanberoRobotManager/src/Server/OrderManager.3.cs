@@ -329,6 +329,7 @@ namespace Lanbero.RobotManager.Server
                             // Now, all mediums are deleted from the database, on the first retry.
 
                             // Delete the mediums from database and disk
+                            CleanupMediumFolders(retriedOrder);
                             foreach (Medium medium in retriedOrder.Mediums.ToList())
                             {
                                 foreach (SopInstance sop in medium.SopInstances.ToList())
@@ -338,7 +339,6 @@ namespace Lanbero.RobotManager.Server
                                 Database.DeleteObject(medium);
                             }
 
-                            CleanupMediumFolders(retriedOrder);
                             retriedOrder.Operation = Operation.DataCollected;
                             retriedOrder.State = OrderState.InProgress;
                             Database.SaveChanges();

@@ -37,17 +37,18 @@ namespace Lanbero.RobotManager.Server
 
          Document MigraDocDocument = new Document();
 
-         MigraDocDocument.DefaultPageSetup.BottomMargin = 0;
-         MigraDocDocument.DefaultPageSetup.TopMargin = 0;
-         MigraDocDocument.DefaultPageSetup.LeftMargin = 0;
-         MigraDocDocument.DefaultPageSetup.RightMargin = 0;
-         MigraDocDocument.DefaultPageSetup.PageHeight = Unit.FromCentimeter(12.0);
-         MigraDocDocument.DefaultPageSetup.PageWidth = Unit.FromCentimeter(12.0);
+         // MigraDoc 6 keeps the document's default page setup fixed: the section takes the page setup.
+         Section MigraDocSection = MigraDocDocument.AddSection();
+         MigraDocSection.PageSetup.BottomMargin = 0;
+         MigraDocSection.PageSetup.TopMargin = 0;
+         MigraDocSection.PageSetup.LeftMargin = 0;
+         MigraDocSection.PageSetup.RightMargin = 0;
+         MigraDocSection.PageSetup.PageHeight = Unit.FromCentimeter(12.0);
+         MigraDocSection.PageSetup.PageWidth = Unit.FromCentimeter(12.0);
 
          MigraDocDocument.Info.Title = "Created by Norretec Robot Manager 2010";
          MigraDocDocument.Info.Author = "Norretec Robot Manager";
 
-         Section MigraDocSection = MigraDocDocument.AddSection();
          Paragraph MigraDocParagraph = MigraDocSection.AddParagraph();
          MigraDocParagraph.AddImage(BitmapOutputPath);
 

@@ -400,11 +400,11 @@ namespace Lanbero.RobotManager.Server
         case Operation.LabelCreated:
           {
             Logger.Info("Interrupted while preparing Data to burn media - data will be prepared again.");
+            this.CleanupMediumFolders(order);
             foreach (Medium medium in order.Mediums.ToList())
             {
               Database.DeleteObject(medium);
             }
-            this.CleanupMediumFolders(order);
             order.Operation = Operation.DataCollected;
             order.LastModifiedDate = DateTime.Now;
             Database.SaveChanges();
