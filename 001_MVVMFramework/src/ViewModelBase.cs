@@ -3,7 +3,16 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using Lanbero.Library;
 
-namespace Lanbero.RobotManager.TrayIcon {
+namespace Lanbero.RobotManager {
+    /// <summary>
+    /// The base of the view models of the tray icon and the WebGUI: property change notification
+    /// and the name a view shows for the view model. Namespace Lanbero.RobotManager so that both
+    /// (namespaces below it) see it without a using.
+    /// </summary>
+    public abstract class ViewModelBase : MVVMFramework.NotifyingObject {
+        public string DisplayName { get; set; }
+    }
+
     /// <summary>
     /// A base class for viewmodels.
     /// </summary>
