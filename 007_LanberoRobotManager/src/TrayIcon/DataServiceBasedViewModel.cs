@@ -14,6 +14,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
+using MVVMFramework.Command;
 
 namespace Lanbero.RobotManager.TrayIcon
 {
@@ -43,7 +44,8 @@ namespace Lanbero.RobotManager.TrayIcon
     }
 
     /// <summary>
-    /// Set when a batch starts. Cleared in BatchQueryComplete, or when BeginExecuteBatch throws.
+    /// Set when a batch starts. Cleared in BatchQueryComplete, when the batch holds no query, or
+    /// when BeginExecuteBatch throws.
     /// The setter raises PropertyChanged only when the value actually changes.
     /// </summary>
     private bool _IsUpdateInProgress = false;
@@ -260,6 +262,10 @@ namespace Lanbero.RobotManager.TrayIcon
             throw ex;
           }
         }
+        else
+        {
+          IsUpdateInProgress = false;
+        }
         return true;
       }
       return false;
@@ -291,6 +297,10 @@ namespace Lanbero.RobotManager.TrayIcon
             IsUpdateInProgress = false;
             throw ex;
           }
+        }
+        else
+        {
+          IsUpdateInProgress = false;
         }
         return true;
       }

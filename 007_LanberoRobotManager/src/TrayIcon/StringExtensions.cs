@@ -1,5 +1,6 @@
 /*
- * Turns DataContract XML text into a T by reading its ASCII bytes through DataContractSerializer.
+ * Turns DataContract XML text into a T by reading its UTF-8 bytes (the server's encoding) through
+ * DataContractSerializer.
  */
 using System.Text;
 using System.Runtime.Serialization;
@@ -12,8 +13,7 @@ namespace Lanbero.RobotManager.TrayIcon
         public static T DataContractDeserializeString<T>(this string theString)
         {
             var o = new DataContractSerializer(typeof(T));
-            // Encoding.ASCII replaces any non-ASCII character with '?' before the XML is parsed.
-            var buffer = Encoding.ASCII.GetBytes(theString);
+            var buffer = Encoding.UTF8.GetBytes(theString);
             MemoryStream ms = new MemoryStream(buffer);
 
             return (T)o.ReadObject(ms);
