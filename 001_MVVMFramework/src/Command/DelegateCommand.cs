@@ -46,3 +46,40 @@ namespace MVVMFramework.Command
         }
     }
 }
+
+namespace MVVMFramework.Command
+{
+    /// <summary>
+    /// The same with a typed command parameter (the WebGUI's delete buttons pass their item).
+    /// </summary>
+    public class DelegateCommand<T> : ICommand
+    {
+        private readonly Action<T> _Execute;
+        private readonly Func<T, bool> _CanExecute;
+
+        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
+        {
+            if (execute == null)
+                throw new ArgumentNullException("execute");
+            _Execute = execute;
+            _CanExecute = canExecute;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return _CanExecute == null || _CanExecute((T)parameter);
+        }
+
+        public void Execute(object parameter)
+        {
+            if (CanExecute(parameter))
+                _Execute((T)parameter);
+        }
+    }
+}

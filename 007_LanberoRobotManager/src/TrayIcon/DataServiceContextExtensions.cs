@@ -1,13 +1,15 @@
 /*
  * Extension methods that report pending changes in a DataServiceContext by scanning its tracked
  * entity and link descriptors. A descriptor counts as changed when its state is neither Unchanged
- * nor Detached, so Added, Modified and Deleted all count. A null context reports no changes.
+ * nor Detached, so Added, Modified and Deleted all count. A null context reports no changes. One copy
+ * for the tray icon and the WebGUI (namespace Lanbero.RobotManager, compiled into both against each
+ * one's data services client).
  */
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Services.Client;
 
-namespace Lanbero.RobotManager.TrayIcon
+namespace Lanbero.RobotManager
 {
     public static class DataServiceContextExtensions
     {

@@ -1,9 +1,10 @@
 /*
- * Event arguments that carry one exception, fixed at construction and read-only to handlers.
+ * Event arguments that carry one exception, fixed at construction and read-only to handlers. One
+ * copy for the tray icon and the WebGUI (namespace Lanbero.RobotManager, compiled into both).
  */
 using System;
 
-namespace Lanbero.RobotManager.TrayIcon
+namespace Lanbero.RobotManager
 {
     public class ExceptionEventArgs : EventArgs
     {

@@ -1,12 +1,13 @@
 /*
  * Turns DataContract XML text into a T by reading its UTF-8 bytes (the server's encoding) through
- * DataContractSerializer.
+ * DataContractSerializer. One copy for the tray icon and the WebGUI (namespace Lanbero.RobotManager,
+ * compiled into both).
  */
 using System.Text;
 using System.Runtime.Serialization;
 using System.IO;
 
-namespace Lanbero.RobotManager.TrayIcon
+namespace Lanbero.RobotManager
 {
     public static class StringExtensions
     {

@@ -1,3 +1,7 @@
+/*
+ * An ObservableCollection that raises its change events on the thread that created it. One copy
+ * for the ActiveMediaCreator and the WebGUI (namespace Lanbero.RobotManager, compiled into both).
+ */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -6,7 +10,7 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Collections.Specialized;
 
-namespace Lanbero.RobotManager.ActiveMediaCreator.Code
+namespace Lanbero.RobotManager
 {
     [Serializable]
     public class MultiThreadObservableCollection<T> : ObservableCollection<T>
