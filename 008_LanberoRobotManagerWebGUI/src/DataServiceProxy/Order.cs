@@ -228,9 +228,9 @@ namespace Lanbero.RobotManager.WebGUI.DataServiceProxy
         {
             get
             {
-                return (CurrentOperationOrd >= (int)Lanbero.RobotManager.Server.Entities.Operation.Receiving) && 
+                return (CurrentOperationOrd >= (int)Lanbero.RobotManager.Server.Entities.Operation.CollectingData) && 
                     (HasState(Server.Entities.OrderState.Failed) || HasState(Server.Entities.OrderState.FailedPartially)) && 
-                    (CurrentOperationOrd != (int)Server.Entities.Operation.Verifying);
+                    (CurrentOperationOrd != (int)Server.Entities.Operation.ProcessingByBurnDevice);
             }
         }
 

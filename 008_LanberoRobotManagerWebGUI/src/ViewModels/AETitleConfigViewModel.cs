@@ -19,6 +19,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels
 {

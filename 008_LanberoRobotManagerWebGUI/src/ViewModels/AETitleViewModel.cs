@@ -8,6 +8,7 @@
 using System.ComponentModel;
 using System.Windows;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels
@@ -38,8 +39,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             IsEditing = false;
             EditControlsVisibility = Visibility.Collapsed;
             StaticControlsVisibility = Visibility.Visible;
-            IsAssignedToClient = false;
-            IsNotAssignedToClient = true;
+            IsAssignedToClient = model.Client != null;
+            IsNotAssignedToClient = model.Client == null;
             model.PropertyChanged += ModelPropertyChanged;
         }
 

@@ -119,7 +119,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             requests.Add(
                 RemoteDatabase.MediaSizeTypes
                     .Expand(e => e.AETitles)
-                    .OrderBy(mst => mst.SizeInMb)
+                    .OrderBy(mst => mst.SizeInMb) as DataServiceRequest
                     );
 
             // Load the cover formats
@@ -132,10 +132,10 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             requests.Add(RemoteDatabase.Values);
 
             // Call stored procedures
-            requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedCoverFormats"));
-            // The two bool queries call service operations; their responses match no branch in
-            // OnResponseReceived, so their results are not kept.
-            requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedPasswordPrintoutLabels"));
+            requests.Add(RemoteDatabase.CreateQuery<CoverFormat>("GetUpdatedCoverFormats"));
+            // The two service operations refresh the server's template lists and return them, so
+            // their responses join the same lists as the queries above.
+            requests.Add(RemoteDatabase.CreateQuery<PasswordPrintoutLabel>("GetUpdatedPasswordPrintoutLabels"));
         }
 
         /// <summary>

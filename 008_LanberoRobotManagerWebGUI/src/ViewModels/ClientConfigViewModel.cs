@@ -17,6 +17,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels

@@ -99,6 +99,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
     /// </summary>
     private static log4net.ILog Logger { get { return log4net.LogManager.GetLogger(typeof(PatientMediumConfigViewModel)); } }
 
+    private bool ModelModified { get; set; }
+
     /// <summary>
     /// When overridden in a derived class, indicates whether 
     /// the context should be refreshed.
@@ -138,8 +140,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
       requests.Add(RemoteDatabase.CoverFormats);
       requests.Add(RemoteDatabase.PasswordPrintoutLabels);
       // refresh data for choices:
-      requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedCoverFormats"));
-      requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedPasswordPrintoutLabels"));
+      requests.Add(RemoteDatabase.CreateQuery<CoverFormat>("GetUpdatedCoverFormats"));
+      requests.Add(RemoteDatabase.CreateQuery<PasswordPrintoutLabel>("GetUpdatedPasswordPrintoutLabels"));
     }
 
     /// <summary>

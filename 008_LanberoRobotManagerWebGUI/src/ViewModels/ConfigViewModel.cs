@@ -219,7 +219,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.Mini_PACS),
+                    Icon = toImageSource(Properties.Resources.Mini_PACS),
                     ViewModel = GeneralConfigViewModel,
                     TabIndex = 0,
                     IsEnabled = true,
@@ -228,7 +228,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.Robot_Manager),
+                    Icon = toImageSource(Properties.Resources.Robot_Manager),
                     ViewModel = DeviceConfigViewModel,
                     TabIndex = 1,
                     IsEnabled = true,
@@ -237,7 +237,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.Patientenverwaltung),
+                    Icon = toImageSource(Properties.Resources.Patientenverwaltung),
                     ViewModel = ClientConfigViewModel,
                     TabIndex = 2,
                     IsEnabled = true,
@@ -246,7 +246,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.Bildbetrachtung),
+                    Icon = toImageSource(Properties.Resources.Bildbetrachtung),
                     ViewModel = AETitleConfigViewModel,
                     TabIndex = 3,
                     IsEnabled = true,
@@ -255,7 +255,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.worklist_management),
+                    Icon = toImageSource(Properties.Resources.worklist_management),
                     ViewModel = EncryptionConfigViewModel,
                     TabIndex = 4,
                     IsEnabled = true,
@@ -266,7 +266,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             // false and InactivityVisibility is Visible.
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.PatientenCD),
+                    Icon = toImageSource(Properties.Resources.PatientenCD),
                     ViewModel = PatientMediumConfigViewModel,
                     TabIndex = 5,
                     IsEnabled = EnvironmentViewModel.IsMultiClientSupportLicensed && EnvironmentViewModel.IsMultiClientModeActive,
@@ -275,7 +275,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.RM_Patient_Collection),
+                    Icon = toImageSource(Properties.Resources.RM_Patient_Collection),
                     ViewModel = CollectionMediumConfigViewModel,
                     TabIndex = 6,
                     IsEnabled = EnvironmentViewModel.IsMultiClientSupportLicensed && EnvironmentViewModel.IsMultiClientModeActive,
@@ -284,7 +284,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             categoryItemList.Add(new CategoryItem()
                 {
-                    Icon = toImageSource(Resources.RM_Archive_CD),
+                    Icon = toImageSource(Properties.Resources.RM_Archive_CD),
                     ViewModel = BackupMediumConfigViewModel,
                     TabIndex = 7,
                     IsEnabled = EnvironmentViewModel.IsBackupMediumSupportLicensed,

@@ -15,6 +15,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Input;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels
 {
@@ -22,7 +23,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
     {
         /// <summary>
         /// Auto-reset event created signalled. A successful WaitOne(0) consumes the signal, and it
-        /// stays closed until BatchQueryComplete sets it again in its finally block.
+        /// stays closed until BatchQueryComplete sets it again in its finally block (or at once when
+        /// the batch holds no query).
         /// </summary>
         protected AutoResetEvent ReadyForUpdate { get; private set; }
 
@@ -186,6 +188,10 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                     RemoteDatabase.MergeOption = MergeOption.OverwriteChanges;
                     RemoteDatabase.BeginExecuteBatch(BatchQueryComplete, true, queryBatch.ToArray());
                 }
+                else
+                {
+                    ReadyForUpdate.Set();
+                }
                 return true;
             }
             return false;
@@ -208,6 +214,10 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                 {
                     RemoteDatabase.MergeOption = MergeOption.OverwriteChanges;
                     RemoteDatabase.BeginExecuteBatch(BatchQueryComplete, null, queryBatch.ToArray());
+                }
+                else
+                {
+                    ReadyForUpdate.Set();
                 }
                 return true;
             }

@@ -7,6 +7,7 @@
  */
 using System.ComponentModel;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 using System.Windows;
 

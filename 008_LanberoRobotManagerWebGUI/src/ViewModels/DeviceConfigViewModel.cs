@@ -19,9 +19,7 @@ using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using log4net;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
-using Lanbero.Library.NetService;
 using Lanbero.RobotManager.Server.DataService;
-using Lanbero.RobotManager.Server.DataService.Contracts;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels
 {
@@ -80,18 +78,18 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
         /// <summary>
         /// Reacts only to NeedsHotfolder and NeedsHost. It reads the current flag from the main
-        /// view model's status view model and stores the result in the matching visibility field.
+        /// view model's status view model and sets the matching visibility property.
         /// </summary>
         private void RobotDeviceSystemStatusViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if(e.PropertyName == "NeedsHotfolder")
             {
-                _HotFolderSelectionVisibility
+                HotFolderSelectionVisibility
                     = RobotManagerClient.MainViewModel.RobotDeviceSystemStatusViewModel.NeedsHotfolder ? Visibility.Visible : Visibility.Collapsed;
             }
             if(e.PropertyName == "NeedsHost")
             {
-                _HostSelectionVisibility
+                HostSelectionVisibility
                     = RobotManagerClient.MainViewModel.RobotDeviceSystemStatusViewModel.NeedsHost ? Visibility.Visible : Visibility.Collapsed;       
                     
             }
@@ -126,9 +124,9 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         protected override void OnBeforeRefresh(ref bool cancelRequest)
         {
             base.OnBeforeRefresh(ref cancelRequest);
-            // Cancels the refresh when the client runs locally and IsServerRunning equals true;
+            // Cancels the refresh when the client runs locally and the server is not running;
             // otherwise the base class's decision stands.
-            cancelRequest |= (RobotManagerClient.IsRunningLocal && RobotManagerClient.IsServerRunning == true);
+            cancelRequest |= (RobotManagerClient.IsRunningLocal && RobotManagerClient.IsServerRunning == false);
         }
         
         /// <summary>

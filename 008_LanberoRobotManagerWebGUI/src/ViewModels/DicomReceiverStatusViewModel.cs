@@ -13,7 +13,6 @@ using System.Data.Services.Client;
 using System.Linq;
 using System.Windows;
 using Lanbero.RobotManager.Server.DataService;
-using Lanbero.RobotManager.Server.DataService.Contracts;
 using Lanbero.RobotManager.WebGUI.Code;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 
@@ -48,8 +47,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         protected override void OnBeforeRefresh(ref bool cancelRequest)
         {
             base.OnBeforeRefresh(ref cancelRequest);
-            // Polling is skipped while the client runs locally and IsServerRunning equals true.
-            cancelRequest |= (RobotManagerClient.IsRunningLocal && RobotManagerClient.IsServerRunning == true);
+            // Polling is skipped while the client runs locally and the server is not running.
+            cancelRequest |= (RobotManagerClient.IsRunningLocal && RobotManagerClient.IsServerRunning == false);
         }
 
         protected override void FillQueryBatch(List<DataServiceRequest> requests)
@@ -104,12 +103,13 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                         // element, and its association count from the group size.
                         activeConnection = new ActiveConnectionViewModel()
                         {
-                            Title = connectionGroup.Key,
                             CalledAE = connectionGroup.ElementAt(0).CalledAE,
                             CallingAE = connectionGroup.ElementAt(0).CallingAE,
                             RemoteHost = connectionGroup.ElementAt(0).RemoteHost,
                             LocalPort = connectionGroup.ElementAt(0).LocalPort,
-                            ActiveAssociationsCount = connectionGroup.Count()
+                            ActiveAssociationsCount = connectionGroup.Count(),
+                            // Last, because the CallingAE and RemoteHost setters write a Title too.
+                            Title = connectionGroup.Key
                         };
 
                         ActiveConnections.Add(activeConnection);

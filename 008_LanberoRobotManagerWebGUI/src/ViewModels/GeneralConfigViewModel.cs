@@ -48,7 +48,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         {
             requests.Add(RemoteDatabase.Values);
             requests.Add(RemoteDatabase.PortMappings.Expand(pm => pm.MediumType));
-            requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedCoverFormats"));
+            requests.Add(RemoteDatabase.CreateQuery<CoverFormat>("GetUpdatedCoverFormats"));
         }
 
         protected override void OnResponseReceived(QueryOperationResponse response)

@@ -1,6 +1,7 @@
 using log4net;
 using log4net.Core;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 using System;
 using System.Collections.ObjectModel;

@@ -19,6 +19,7 @@ using System.Windows.Data;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 using Lanbero.RobotManager.Server.Entities;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 using Lanbero.RobotManager.WebGUI.Core;
 using System.Diagnostics;
 using System.Windows.Input;
@@ -120,6 +121,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 			MediumsLastModifiedDate = SQLDateTimeValues.MinValue;
 		
 			EnvironmentViewModel = EnvironmentViewModel.GetInstance();
+			EnvironmentViewModel.PropertyChanged += EnvironmentViewModelPropertyChanged;
 
 			// The collections and views must exist before SortAscending is assigned below, because
 			// its setter casts RunningOrders.CustomSort to OrderComparer and refreshes the view.
@@ -166,15 +168,15 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
        
 
 		/// <summary>
-		/// Shows the priority selector only on the queue's current item, and only while its
-		/// Operation is below Pausing in enum order. The loop walks RunningOrders, so orders
-		/// filtered out of that view keep their old visibility.
+		/// Shows the priority selector only on the queue's current item, and only once it has
+		/// paused (not while it is still pausing; the server keeps both as the order's state). The
+		/// loop walks RunningOrders, so orders filtered out of that view keep their old visibility.
 		/// </summary>
 		void RunningOrdersQueueCurrentChanged(object sender, EventArgs e)
 		{
 			foreach (var order in RunningOrders.Cast<OrderViewModel>())
 			{
-				order.PrioritySelectorVisibility = (RunningOrdersQueue.CurrentItem == order && order.Operation < OrderOperation.Pausing)
+				order.PrioritySelectorVisibility = (RunningOrdersQueue.CurrentItem == order && order.Model.StateOrd != (int)OrderOperation.Pausing)
 					? Visibility.Visible : Visibility.Hidden;
 			}
 		}
@@ -188,8 +190,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 		}
 
 		/// <summary>
-		/// An order is queued only when its state is InProgress and its operation is Paused or
-		/// Pausing. Any other state excludes it regardless of operation.
+		/// An order is queued only when it is paused or pausing, which the server keeps as the
+		/// order's state (in place of an operation of an order in progress).
 		/// </summary>
 		private bool RunningOrdersQueueFilter(object o)
 		{
@@ -201,17 +203,9 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 			else
 			{
 
-				bool isPaused = order.Model.CurrentOperationOrd == (int)OrderOperation.Paused;
-				bool isPausing = order.Model.CurrentOperationOrd == (int)OrderOperation.Pausing;
-				bool isProducing = order.Model.StateOrd == (Int32)OrderState.InProgress;
-				if (isProducing)
-				{
-					return (isPaused || isPausing);
-				}
-				else
-				{
-					return false;
-				}
+				bool isPaused = order.Model.StateOrd == (int)OrderOperation.Paused;
+				bool isPausing = order.Model.StateOrd == (int)OrderOperation.Pausing;
+				return (isPaused || isPausing);
 			}
 		}
 
@@ -525,14 +519,15 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
 		protected override void FillQueryBatch(List<DataServiceRequest> requests)
 		{
-			// Running orders are those below Complete, or those below Retry that changed in the
-			// last ten minutes (&& binds tighter than ||). The second Where drops BarCodeReadError
-			// orders unless they changed in the last ten minutes. Newest OrderId comes first.
+			// Running orders are those below SuccessfullyCompleted, or those below Retry that changed
+			// in the last ten minutes (&& binds tighter than ||). The second Where drops Failed
+			// orders (a robot's bar code read error fails the order) unless they changed in the last
+			// ten minutes. Newest OrderId comes first.
 			var orderQueryRunning = RemoteDatabase.Orders.Expand(o => o.MediumType).Expand(o => o.Mediums).Expand(o => o.MediaSizeType)
 													.Expand(o => o.Client).Expand(o => o.CoverFormat)
 													.OrderByDescending(o => o.OrderId)
-													.Where(o => o.StateOrd < (int)OrderState.Complete || o.StateOrd < (int)OrderState.Retry && o.LastModifiedDate > DateTime.Now.AddMinutes(-10))
-                                                    .Where(o => o.StateOrd != (int)OrderState.BarCodeReadError || o.LastModifiedDate > DateTime.Now.AddMinutes(-10));
+													.Where(o => o.StateOrd < (int)OrderState.SuccessfullyCompleted || o.StateOrd < (int)OrderState.Retry && o.LastModifiedDate > DateTime.Now.AddMinutes(-10))
+                                                    .Where(o => o.StateOrd != (int)OrderState.Failed || o.LastModifiedDate > DateTime.Now.AddMinutes(-10));
 
 			if (OrdersLastModifiedDate != SQLDateTimeValues.MinValue)
 			{
@@ -661,14 +656,14 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 			// Selects one page of finished orders. For example, page 3 with 10 per page skips 20
 			// and takes 10, newest OrderId first.
 			var orderQHistory = RemoteDatabase.Orders.Expand(o => o.MediumType).Expand(o => o.MediaSizeType)
-													.Where(o => o.StateOrd >= (int)OrderState.Complete || o.StateOrd == (int)OrderState.BarCodeReadError)
+													.Where(o => o.StateOrd >= (int)OrderState.SuccessfullyCompleted || o.StateOrd == (int)OrderState.Failed)
 													.OrderByDescending(o => o.OrderId)
 													.Skip(HistoryOrdersVisibleCount * (CurrentHistoryOrdersPage - 1))
 													.Take(HistoryOrdersVisibleCount);
 
 			// Count() executes a separate request at once, on the calling thread, before the batch
 			// is sent.
-			int ordersHistoryCount = RemoteDatabase.Orders.Where(o => o.StateOrd >= (int)OrderState.Complete || o.StateOrd == (int)OrderState.BarCodeReadError).Count();
+			int ordersHistoryCount = RemoteDatabase.Orders.Where(o => o.StateOrd >= (int)OrderState.SuccessfullyCompleted || o.StateOrd == (int)OrderState.Failed).Count();
 			HistoryOrdersTotalCount = ordersHistoryCount;
 
             // Ceiling division: 23 orders at 10 per page gives (23 + 9) / 10 = 3 pages. No orders
@@ -740,9 +735,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 			}
 			finally
 			{
-				// Signalled whether the batch succeeded or failed, so the waiting update logic is
-				// never left blocked.
-				ReadyForUpdate.Set();
+				// The history query does not take the ReadyForUpdate gate, so it leaves it alone here
+				// (setting it would open it while a poll batch is still running).
 				RobotManagerApp.InvokeOnUIThread(() =>
                     {
                         HistoryOrders.Refresh();

@@ -40,17 +40,17 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             Operations.CollectionChanged += (sender, e) => Update();
             // TryFindResource gives null for a missing key, and the as-cast gives null for a
             // non-brush value; either way the fixed colour is used.
-            DefaultBrush = App.Current.TryFindResource("DefaultBrush") as Brush
+            DefaultBrush = RobotManagerApp.Current.TryFindResource("DefaultBrush") as Brush
                 ?? new SolidColorBrush(Colors.LightGray);
-            InProgressBrush = App.Current.TryFindResource("InProgressBrush") as Brush
+            InProgressBrush = RobotManagerApp.Current.TryFindResource("InProgressBrush") as Brush
                 ?? new SolidColorBrush(Colors.Navy);
-            CompletedBrush = App.Current.TryFindResource("CompletedBrush") as Brush
+            CompletedBrush = RobotManagerApp.Current.TryFindResource("CompletedBrush") as Brush
                 ?? new SolidColorBrush(Colors.Green);
-            FailedBrush = App.Current.TryFindResource("FailedBrush") as Brush
+            FailedBrush = RobotManagerApp.Current.TryFindResource("FailedBrush") as Brush
                 ?? new SolidColorBrush(Colors.Red);
-            AbortedBrush = App.Current.TryFindResource("AbortedBrush") as Brush
+            AbortedBrush = RobotManagerApp.Current.TryFindResource("AbortedBrush") as Brush
                 ?? new SolidColorBrush(Colors.Red);
-            PausedBrush = App.Current.TryFindResource("PausedBrush") as Brush
+            PausedBrush = RobotManagerApp.Current.TryFindResource("PausedBrush") as Brush
                 ?? new SolidColorBrush(Colors.Yellow);
             BackgroundBrush = DefaultBrush;
         }

@@ -19,6 +19,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Lanbero.RobotManager.Server.Entities;
 using Lanbero.RobotManager.WebGUI.Code;
+using MVVMFramework.Command;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;
 using Lanbero.RobotManager.WebGUI.Properties;
 
@@ -1171,23 +1172,23 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                             {
                                 switch (Priority)
                                 {
-                                    case DataServiceProxy.Priority.Low:
-                                        Priority = DataServiceProxy.Priority.Medium;
+                                    case Priority.Low:
+                                        Priority = Priority.Medium;
                                         break;
-                                    case DataServiceProxy.Priority.Medium:
-                                        Priority = DataServiceProxy.Priority.High;
+                                    case Priority.Medium:
+                                        Priority = Priority.High;
                                         break;
-                                    case DataServiceProxy.Priority.High:
-                                        Priority = DataServiceProxy.Priority.Highest;
+                                    case Priority.High:
+                                        Priority = Priority.Highest;
                                         break;
-                                    case DataServiceProxy.Priority.Highest:
+                                    case Priority.Highest:
                                         break;
                                 }
                                 OrderListViewModel.RemoteDatabase.SaveChanges();
                             },
                         () =>
                         {
-                            return Priority < DataServiceProxy.Priority.Highest;
+                            return Priority < Priority.Highest;
                         });
                 }
                 return _IncreasePriorityCommand;
@@ -1210,23 +1211,23 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                         {
                             switch (Priority)
                             {
-                                case DataServiceProxy.Priority.Medium:
-                                    Priority = DataServiceProxy.Priority.Low;
+                                case Priority.Medium:
+                                    Priority = Priority.Low;
                                     break;
-                                case DataServiceProxy.Priority.High:
-                                    Priority = DataServiceProxy.Priority.Medium;
+                                case Priority.High:
+                                    Priority = Priority.Medium;
                                     break;
-                                case DataServiceProxy.Priority.Highest:
-                                    Priority = DataServiceProxy.Priority.High;
+                                case Priority.Highest:
+                                    Priority = Priority.High;
                                     break;
-                                case DataServiceProxy.Priority.Low:
+                                case Priority.Low:
                                     break;
                             }
                             OrderListViewModel.RemoteDatabase.SaveChanges();
                         },
                         () =>
                         {
-                            return Priority > DataServiceProxy.Priority.Low;
+                            return Priority > Priority.Low;
                         });
                 }
                 return _DecreasePriorityCommand;

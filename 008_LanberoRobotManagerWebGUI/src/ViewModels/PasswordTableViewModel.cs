@@ -7,7 +7,6 @@
  */
 namespace Lanbero.RobotManager.WebGUI.ViewModels
 {
-  using Common;
   using log4net;
   using System;
   using System.Collections.Generic;

@@ -217,8 +217,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
             // These service operations return bool. No branch in OnResponseReceived matches that
             // element type, so their results are not stored here.
-            requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedCoverFormats"));
-            requests.Add(RemoteDatabase.CreateQuery<bool>("GetUpdatedPasswordPrintoutLabels"));
+            requests.Add(RemoteDatabase.CreateQuery<CoverFormat>("GetUpdatedCoverFormats"));
+            requests.Add(RemoteDatabase.CreateQuery<PasswordPrintoutLabel>("GetUpdatedPasswordPrintoutLabels"));
         }
 
 

@@ -19,7 +19,6 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
   using System.Windows.Controls;
   using System.Windows.Media;
   using System.Windows.Media.Imaging;
-  using Lanbero.RobotManager.Common;
 
   public class RobotDeviceSystemStatusViewModel : PollingDataServiceBasedViewModel<RobotManagerEntities>
   {

@@ -10,11 +10,6 @@ using System;
 using System.Windows;
 using log4net;
 using Lanbero.Library;
-using Lanbero.Library.Commands;
-using Lanbero.Library.UI;
-using Lanbero.Library.Notifications.Dialogs;
-using Lanbero.RobotDevice.Device.Net;
-using Lanbero.Library.Templates.Entities;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels
 {
@@ -69,6 +64,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             OrderListViewModel.ShutDown();
             RobotDeviceSystemStatusViewModel.ShutDown();
             DicomReceiverStatusViewModel.ShutDown();
+            EnvironmentViewModel.ShutDown();
 
             // Each WaitOne gives up after 2000 ms and its result is ignored, so the method returns
             // within about 8 seconds (4 × 2000 ms) even if a loop never signals.

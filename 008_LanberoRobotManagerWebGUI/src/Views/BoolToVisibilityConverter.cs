@@ -3,7 +3,6 @@ namespace Lanbero.RobotManager.WebGUI.Views
   using System;
   using System.Windows;
   using System.Windows.Data;
-  using Common;
 
   /// <summary>
   /// Converts a bool value to a <see cref="Visibility"/>.

@@ -6,7 +6,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Lanbero.RobotManager.WebGUI.Code;
-using Lanbero.RobotManager.WebGUI.Data;
 using Lanbero.RobotManager.WebGUI.ViewModels;
 
 namespace Lanbero.RobotManager.WebGUI.Views

@@ -5,7 +5,6 @@
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Lanbero.RobotManager.WebGUI.Code;
-using Lanbero.RobotManager.WebGUI.Data;
 using Lanbero.RobotManager.WebGUI.ViewModels;
 
 namespace Lanbero.RobotManager.WebGUI.Views

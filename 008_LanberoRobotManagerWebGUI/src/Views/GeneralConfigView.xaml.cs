@@ -227,7 +227,7 @@ namespace Lanbero.RobotManager.WebGUI.Views
             // The reset runs only on Yes. The title is fetched through the same localisation
             // lookup as the message.
             if (MessageBox.Show(Globalization.GetLocalizedString("ConfigGeneralResetDatabaseMessage"),
-                    Globalization.GetLocalizedString("Resetting the database"),
+                    Globalization.GetLocalizedString("ConfigGeneralResetDatabaseTitle"),
                     MessageBoxButton.YesNo,
                     MessageBoxImage.Warning) == MessageBoxResult.Yes)
             {

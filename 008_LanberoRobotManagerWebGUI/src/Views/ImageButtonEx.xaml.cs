@@ -21,7 +21,7 @@ namespace Lanbero.RobotManager.WebGUI.Views {
     /// Defaults to 32.0 device-independent units when nothing sets it.
     /// </summary>
     public static readonly DependencyProperty ImageSizeProperty = DependencyProperty.Register("ImageSize", typeof(Double), typeof(ImageButtonEx), new UIPropertyMetadata(32.0));
-    public static readonly DependencyProperty CommandProperty = System.Windows.Controls.Primitives.ButtonBase.CommandParameterProperty.AddOwner(typeof(ImageButtonEx));
+    public static readonly DependencyProperty CommandProperty = System.Windows.Controls.Primitives.ButtonBase.CommandProperty.AddOwner(typeof(ImageButtonEx));
     /// <summary>
     /// Reuses the ToggleButton IsChecked definition instead of registering a new one, so the value
     /// is a nullable Boolean in which null is the third, indeterminate state.

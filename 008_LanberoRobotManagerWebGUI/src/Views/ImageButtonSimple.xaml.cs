@@ -15,17 +15,17 @@ namespace Lanbero.RobotManager.WebGUI.Views {
     /// <summary>
     /// Defaults to null, so no brush is set until a caller supplies one.
     /// </summary>
-    public static readonly DependencyProperty ImageBrushProperty = DependencyProperty.Register("ImageBrush", typeof(Brush), typeof(ImageButton), new UIPropertyMetadata(null));
+    public static readonly DependencyProperty ImageBrushProperty = DependencyProperty.Register("ImageBrush", typeof(Brush), typeof(ImageButtonSimple), new UIPropertyMetadata(null));
     /// <summary>
     /// Defaults to 32.0 device-independent units.
     /// </summary>
-    public static readonly DependencyProperty ImageSizeProperty = DependencyProperty.Register("ImageSize", typeof(Double), typeof(ImageButton), new UIPropertyMetadata(32.0));
+    public static readonly DependencyProperty ImageSizeProperty = DependencyProperty.Register("ImageSize", typeof(Double), typeof(ImageButtonSimple), new UIPropertyMetadata(32.0));
     /// <summary>
     /// AddOwner shares the ButtonBase command property definitions, so bindings work with the same
     /// ICommand type that standard buttons use.
     /// </summary>
-    public static readonly DependencyProperty CommandProperty = System.Windows.Controls.Primitives.ButtonBase.CommandProperty.AddOwner(typeof(ImageButton));
-    public static readonly DependencyProperty CommandParameterProperty = System.Windows.Controls.Primitives.ButtonBase.CommandParameterProperty.AddOwner(typeof(ImageButton));
+    public static readonly DependencyProperty CommandProperty = System.Windows.Controls.Primitives.ButtonBase.CommandProperty.AddOwner(typeof(ImageButtonSimple));
+    public static readonly DependencyProperty CommandParameterProperty = System.Windows.Controls.Primitives.ButtonBase.CommandParameterProperty.AddOwner(typeof(ImageButtonSimple));
 
 
     public ImageButtonSimple() {

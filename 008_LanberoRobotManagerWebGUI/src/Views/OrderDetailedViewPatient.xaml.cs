@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Lanbero.Library.Templates.Entities;
 using Lanbero.RobotManager.WebGUI.ViewModels;
 using System.ComponentModel;
 using Lanbero.RobotManager.WebGUI.DataServiceProxy;

@@ -64,8 +64,8 @@ namespace Lanbero.RobotManager.WebGUI.Views
         {
             switch (e.PropertyName)
             {
-                case "CurrentOperation":
-                case "OrderState":
+                case "CurrentOperationOrd":
+                case "StateOrd":
                     UpdateStatusText();
                     break;
                 default:

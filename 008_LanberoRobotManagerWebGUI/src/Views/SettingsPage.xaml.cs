@@ -5,8 +5,6 @@
 namespace Lanbero.RobotManager.WebGUI.Views
 {
     using log4net;
-    using Lanbero.RobotDevice.Strings;
-    using Lanbero.RobotManager.RobotManagerUtilities;
     using Lanbero.RobotManager.WebGUI.DataServiceProxy;
     using System.Data.Services.Client;
     using System.Windows;
