@@ -49,6 +49,30 @@ namespace Lanbero.RobotManager.Server.Tests
         }
 
         [Fact]
+        public void PatientPort_IdentifiesThePatientByIdWhereTheSettingSaysSo()
+        {
+            ServerFixture.AddAETitle("IDBY", 10, false);
+            using (var connection = ServerFixture.OpenDatabase())
+                ServerFixture.Execute(connection, "UPDATE `Values` SET `Value` = @by WHERE `Name` = 'IdentifyClientBy'", "@by", "2");
+            try
+            {
+                // The server reads the setting again after 10 s.
+                System.Threading.Thread.Sleep(10500);
+                string folder = Path.Combine(server.Images, "idby");
+                Assert.Equal(2, Dicom.Send(ServerFixture.PatientPort, "IDBY",
+                    Dicom.Image(folder, "IDBY^ONE", "I7", "1.6.1", "1.6.1.1", "1.6.1.1.1"),
+                    Dicom.Image(folder, "IDBY^OTHER", "I7", "1.6.2", "1.6.2.1", "1.6.2.1.1")));
+            }
+            finally
+            {
+                using (var connection = ServerFixture.OpenDatabase())
+                    ServerFixture.Execute(connection, "UPDATE `Values` SET `Value` = @by WHERE `Name` = 'IdentifyClientBy'", "@by", "1");
+            }
+
+            Assert.Equal(2, ServerFixture.FindOrder(o => o.PatientId == "I7").SopInstances.Count);
+        }
+
+        [Fact]
         public void CollectionPort_GathersTheImagesOfSeveralPatientsInOneOrder()
         {
             ServerFixture.AddAETitle("COLL", 10, false);
