@@ -3,8 +3,12 @@
  * WPF window) against its database on MariaDB.
  */
 using System;
+using System.IO;
 using System.Linq;
 using Lanbero.RobotManager.Server.Licensing;
+using log4net;
+using log4net.Config;
+using log4net.Repository;
 using Xunit;
 
 namespace Lanbero.RobotManager.Server.Tests
@@ -39,6 +43,24 @@ namespace Lanbero.RobotManager.Server.Tests
             bool isDemoMode;
             Assert.True(RobotManagerServer.License.CheckIsApplicationLicensed((int)ApplicationType.RobotManager, out isDemoMode));
             Assert.True(isDemoMode);
+
+            // The default labels ship beside the server.
+            Assert.True(File.Exists(RobotManagerServer.DefaultDiscLabelPath), RobotManagerServer.DefaultDiscLabelPath);
+            Assert.True(File.Exists(RobotManagerServer.DefaultPasswordPrintoutLabelPath), RobotManagerServer.DefaultPasswordPrintoutLabelPath);
+        }
+
+        [Fact]
+        public void LogConfiguration_WritesTheLogFileTheTrayIconOpens()
+        {
+            // The server's App.config (this test assembly's too), read as the server's App reads it,
+            // into a repository of its own so that the started server's logging stays as it is.
+            ILoggerRepository repository = LogManager.CreateRepository("LogFileTest");
+            XmlConfigurator.Configure(repository, new FileInfo(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile));
+            LogManager.GetLogger("LogFileTest", "Test").Info("written to the log file");
+            repository.Shutdown();
+
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Norretec Robot Manager 3", "Logs", "Lanbero.RobotManager.Server.log");
+            Assert.Contains("written to the log file", File.ReadAllText(file));
         }
     }
 }

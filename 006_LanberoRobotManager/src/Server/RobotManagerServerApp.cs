@@ -20,6 +20,9 @@ namespace Lanbero.RobotManager.Server
 
         static RobotManagerServerApp()
         {
+            // The log file of the App.config's log4net section.
+            log4net.Config.XmlConfigurator.Configure();
+
             //Set Thread.Name so exceptions have the correct name attached.
             if (String.IsNullOrEmpty(Thread.CurrentThread.Name))
             {
