@@ -34,8 +34,13 @@ namespace Lanbero.RobotManager.Server.Tests
         /// <summary>Sends the files in one association; the count of stores the server answered with Success.</summary>
         public static int Send(int port, string callingAE, params string[] files)
         {
+            return SendTo(ServerAE, port, callingAE, files);
+        }
+
+        public static int SendTo(string calledAE, int port, string callingAE, params string[] files)
+        {
             string output;
-            Run("storescu", "-v -aet " + callingAE + " -aec " + ServerAE + " 127.0.0.1 " + port + " \"" + string.Join("\" \"", files) + "\"", out output);
+            Run("storescu", "-v -aet " + callingAE + " -aec " + calledAE + " 127.0.0.1 " + port + " \"" + string.Join("\" \"", files) + "\"", out output);
             return output.Split('\n').Count(line => line.Contains("Received Store Response (Success)"));
         }
 

@@ -1,6 +1,7 @@
 /*
  * The server's DICOM receiver on the started server: images sent with storescu on the medium types'
- * ports are stored and dispatched into orders; refused associations and unmapped ports.
+ * ports are stored and dispatched into orders; refused associations (another called AE title among them)
+ * and unmapped ports.
  */
 using System.IO;
 using System.Linq;
@@ -85,6 +86,15 @@ namespace Lanbero.RobotManager.Server.Tests
             Order order = ServerFixture.FindOrder(o => o.AETile == "COLL");
             Assert.True(order.MediumType.IsCollectionMedium);
             Assert.Equal(new[] { "C1", "C2" }, order.SopInstances.Select(s => s.PatientId).OrderBy(p => p));
+        }
+
+        [Fact]
+        public void PatientPort_RejectsAnAssociationThatCallsAnotherAETitle()
+        {
+            ServerFixture.AddAETitle("OTHERAE", 10, false);
+            Assert.Equal(0, Dicom.SendTo("NOTTHESERVER", ServerFixture.PatientPort, "OTHERAE",
+                Dicom.Image(Path.Combine(server.Images, "otherae"), "OTHER^AE", "OA1", "1.5.1", "1.5.1.1", "1.5.1.1.1")));
+            Assert.Null(ServerFixture.FindOrder(o => o.PatientId == "OA1"));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 /*
  * Orders on the started server: closing after the timeout and building the media, the burn on the
- * Primera stand-in, the operator's actions (replay, retry, pause, abort), a failing burn job, the
+ * Primera stand-in, the operator's actions (replay, retry also after a restart, pause and resume, abort also of
+ * a failed order), a failing burn job, the
  * backup medium, and the recovery of interrupted orders at a start.
  */
 using System;
@@ -117,10 +118,40 @@ namespace Lanbero.RobotManager.Server.Tests
                 return retried.State == OrderState.Failed && retried.Mediums.Count == 1 && retried.Mediums.Single().MediumId != firstMedium;
             }, 90, "the retried media");
             Assert.True(Directory.Exists(ServerFixture.FindOrder(o => o.OrderId == order.OrderId).Mediums.Single().MediumImagePath));
+
+            // After a restart: the server's start deletes the media of the failed order, and its retry builds them again.
+            var orderManager = new OrderManager(new RobotManagerEntities(RobotManagerServer.EntityConnectionString), RobotManagerServer.ClientManager);
+            orderManager.InitializeOrderList();
+            orderManager.RecoverOrders();
+            Order recovered = ServerFixture.FindOrder(o => o.OrderId == order.OrderId);
+            Assert.Equal(OrderState.Failed, recovered.State);
+            Assert.Equal(Operation.DataCollected, recovered.Operation);
+            Assert.Empty(recovered.Mediums);
+
+            ServerFixture.ChangeOrder(order.OrderId, o => o.State = OrderState.Retry);
+
+            ServerFixture.WaitUntil(() =>
+            {
+                Order retried = ServerFixture.FindOrder(o => o.OrderId == order.OrderId);
+                return retried.State == OrderState.Failed && retried.Operation == Operation.CreatingLabel && retried.Mediums.Count == 1;
+            }, 90, "the media retried after a restart");
         }
 
         [Fact]
-        public void Pause_OfACollectingOrder()
+        public void Abort_OfAFailedOrder_DeletesItsDataAndMedia()
+        {
+            Order order = server.SendAndWaitUntilMediaBuilt("ABORTFAIL", "AF1", false, 1);
+
+            ServerFixture.ChangeOrder(order.OrderId, o => o.State = OrderState.Aborting);
+
+            ServerFixture.WaitUntil(() => ServerFixture.FindOrder(o => o.OrderId == order.OrderId).State == OrderState.Aborted, 60, "the abort");
+            Assert.False(Directory.Exists(order.ReceivedDataDirectory));
+            Assert.False(Directory.Exists(order.MediaImageDirectory));
+            Assert.Empty(ServerFixture.FindOrder(o => o.OrderId == order.OrderId).SopInstances);
+        }
+
+        [Fact]
+        public void PauseAndResume_OfACollectingOrder_ItsTimeoutThenClosesIt()
         {
             ServerFixture.AddAETitle("PAUSE", 10, false);
             Assert.Equal(1, Dicom.Send(ServerFixture.PatientPort, "PAUSE", Dicom.Image(Path.Combine(server.Images, "pause"), "PAUSE^ME", "PA1", "3.1", "3.1.1", "3.1.1.1")));
@@ -129,6 +160,14 @@ namespace Lanbero.RobotManager.Server.Tests
             ServerFixture.ChangeOrder(order.OrderId, o => o.State = OrderState.Pausing);
 
             ServerFixture.WaitUntil(() => ServerFixture.FindOrder(o => o.OrderId == order.OrderId).State == OrderState.Paused, 30, "the pause");
+
+            ServerFixture.ChangeOrder(order.OrderId, o => o.State = OrderState.Replay);
+
+            ServerFixture.WaitUntil(() =>
+            {
+                Order resumed = ServerFixture.FindOrder(o => o.OrderId == order.OrderId);
+                return resumed.State == OrderState.Failed && resumed.Operation == Operation.CreatingLabel;
+            }, 90, "the resumed order to be closed");
         }
 
         [Fact]

@@ -201,7 +201,10 @@ namespace Lanbero.RobotManager.Server
                                                       abortingOrder.Operation == Operation.ReadyToBurn;
                     bool abortingOperationStillAbortable = abortingOrder.State == OrderState.Aborting &&
                                                       abortingOrder.Operation == Operation.Abortable;
-                    if (abortingFromPause || abortingStateBeforeBurnJob || abortingOperationStillAbortable)
+                    // no order is being processed: one that failed (or stopped) after collecting is abortable as it is
+                    bool abortingOrderNotInProcess = abortingOrder.State == OrderState.Aborting && ClosingOrdersCounter < 1 &&
+                                                     abortingOrder.Operation >= Operation.DataCollected && abortingOrder.Operation < Operation.ReadyToBurn;
+                    if (abortingFromPause || abortingStateBeforeBurnJob || abortingOperationStillAbortable || abortingOrderNotInProcess)
                     {
                         using (ThreadContext.Stacks["Order"].Push(string.Format("Order:{0}", abortingOrder.Identifier)))
                         {
@@ -288,7 +291,7 @@ namespace Lanbero.RobotManager.Server
                         }
                         else return; // return from if statement and check again next time - return ist equal to continue
                     }
-                    if (replayOrder.Operation < Operation.PackagingData && replayOrder.MediumType.IsBackupMedium) // take care of backup medium - nothing to do
+                    if (replayOrder.Operation < Operation.PackagingData) // still collecting (a backup medium as well) - nothing to do, its timeout closes it
                     {
                         replayOrder.State = OrderState.InProgress;
                         Database.SaveChanges();
@@ -318,7 +321,7 @@ namespace Lanbero.RobotManager.Server
                     }
                     using (ThreadContext.Stacks["Order"].Push(string.Format("Order:{0}", retriedOrder.Identifier)))
                     {
-                        if (retriedOrder.Operation >= Operation.PackagingData &&
+                        if (retriedOrder.Operation >= Operation.DataCollected &&
                             retriedOrder.Operation < Operation.ReadyToBurn)
                         {
                             // medium will be deleted without burning

@@ -1,5 +1,6 @@
 // Stand-in for the ClearCanvas DICOM toolkit: the receiving side. StartListening opens a TCP port; each
-// connection gets a DicomServer that reads the A-ASSOCIATE-RQ, negotiates its presentation contexts against
+// connection gets a DicomServer that reads the A-ASSOCIATE-RQ, rejects it when it calls another AE title than the
+// listening one, negotiates its presentation contexts against
 // the listening parameters, asks the handler (made by the start delegate) to accept or reject, and then hands
 // every DIMSE message, release, abort, network error and read timeout to that handler.
 using System;
@@ -82,6 +83,12 @@ namespace ClearCanvas.Dicom.Network
                 if (type != DicomLink.AssociateRq) return;
                 List<byte> unused;
                 Negotiate(_link.ParseAssociate(body, true, out unused));
+                if (!string.IsNullOrEmpty(_listening.CalledAE) && AssociationParams.CalledAE != _listening.CalledAE)
+                {
+                    // rejected permanently by the service user: called AE title not recognized
+                    SendAssociateReject(DicomRejectResult.Permanent, (DicomRejectSource)1, (DicomRejectReason)7);
+                    return;
+                }
 
                 handler = startDelegate(this, AssociationParams);
                 handler.OnReceiveAssociateRequest(this, AssociationParams);
