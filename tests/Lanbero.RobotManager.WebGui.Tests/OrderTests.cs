@@ -1,7 +1,7 @@
 /*
  * The WebGUI's order rules without WPF: which operator actions an order offers for its state and
- * operation (the server's enums), and the server's status and log answers as its own serializer
- * writes them, read into the client's copies.
+ * operation (the server's enums), which orders its poll of running orders fetches, and the server's
+ * status and log answers as its own serializer writes them, read into the client's copies.
  */
 extern alias server;
 using System;
@@ -44,6 +44,18 @@ namespace Lanbero.RobotManager.WebGui.Tests
 
             Assert.True(Order(OrderState.InProgress, Operation.ReadyToBurn).CanJumpOver);
             Assert.False(Order(OrderState.Paused, Operation.ReadyToBurn).CanJumpOver);
+        }
+
+        [Fact]
+        public void RunningOrdersPoll_FetchesFailedOrdersThatChangedInTheLastTenMinutes()
+        {
+            Func<Order, bool> running = WebGUI.DataServiceProxy.Order.IsRunningOrder.Compile();
+            Func<OrderState, int, Order> order = (state, minutesAgo) => new Order { StateOrd = (int)state, LastModifiedDate = DateTime.Now.AddMinutes(-minutesAgo) };
+
+            Assert.True(running(order(OrderState.Failed, 1)));
+            Assert.True(running(order(OrderState.FailedPartially, 1)));
+            Assert.True(running(order(OrderState.InProgress, 60)));
+            Assert.False(running(order(OrderState.Failed, 20)));
         }
 
         [Fact]

@@ -250,6 +250,14 @@ namespace Lanbero.RobotManager.WebGUI.DataServiceProxy
             }
         }
 
+        /// <summary>
+        /// The orders the order list polls as running: those below "successfully completed", and those
+        /// up to "failed partially" (completed, replayed, retried, failed) changed in the last ten minutes.
+        /// </summary>
+        public static readonly System.Linq.Expressions.Expression<Func<Order, bool>> IsRunningOrder = o =>
+            o.StateOrd < (int)Server.Entities.OrderState.SuccessfullyCompleted ||
+            o.StateOrd <= (int)Server.Entities.OrderState.FailedPartially && o.LastModifiedDate > DateTime.Now.AddMinutes(-10);
+
         public bool CanJumpOver
         {
             get

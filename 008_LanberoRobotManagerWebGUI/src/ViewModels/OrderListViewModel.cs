@@ -519,14 +519,15 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
 		protected override void FillQueryBatch(List<DataServiceRequest> requests)
 		{
-			// Running orders are those below SuccessfullyCompleted, or those below Retry that changed
-			// in the last ten minutes (&& binds tighter than ||). The second Where drops Failed
-			// orders (a robot's bar code read error fails the order) unless they changed in the last
-			// ten minutes. Newest OrderId comes first.
+			// Running orders (Order.IsRunningOrder) are those below SuccessfullyCompleted, or those up
+			// to FailedPartially (completed, replayed, retried, failed or partially failed) that changed
+			// in the last ten minutes. The second Where drops Failed orders (a robot's bar code read
+			// error fails the order) unless they changed in the last ten minutes. Newest OrderId comes
+			// first.
 			var orderQueryRunning = RemoteDatabase.Orders.Expand(o => o.MediumType).Expand(o => o.Mediums).Expand(o => o.MediaSizeType)
 													.Expand(o => o.Client).Expand(o => o.CoverFormat)
 													.OrderByDescending(o => o.OrderId)
-													.Where(o => o.StateOrd < (int)OrderState.SuccessfullyCompleted || o.StateOrd < (int)OrderState.Retry && o.LastModifiedDate > DateTime.Now.AddMinutes(-10))
+													.Where(Order.IsRunningOrder)
                                                     .Where(o => o.StateOrd != (int)OrderState.Failed || o.LastModifiedDate > DateTime.Now.AddMinutes(-10));
 
 			if (OrdersLastModifiedDate != SQLDateTimeValues.MinValue)
