@@ -8,9 +8,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Text.RegularExpressions;
 using System.Runtime.Serialization;
 using Lanbero.LabelEditor.Code;
+using Lanbero.LabelEditor.Resources.Languages;
 using Lanbero.LabelEditor.Viewmodel;
 using WPFLocalizeExtension.Engine;
 using Xunit;
@@ -95,13 +97,18 @@ public class LabelEditorTests
     }
 
     [Fact]
-    public void MainWindow_NamesOnlyTextsTheTranslationsHold()
+    public void MainWindow_NamesOnlyTextsEachLanguagesTranslationsHold()
     {
         string xaml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MainWindow.xaml"));
         List<string> keys = Regex.Matches(xaml, @"code:ResourceString (\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
 
         Assert.Contains("MainWindowMenuItemFile", keys);
         Assert.Contains("PropertyToolBarStatTextTextColor", keys);
-        Assert.Empty(keys.Where(key => string.IsNullOrEmpty(Globalization.GetLocalizedString(key))));
+        // Each language's own resource (Translations.resx, Translations.de.resx), without the fall-back to English.
+        foreach (string language in new[] { "", "de" })
+        {
+            ResourceSet texts = Translations.ResourceManager.GetResourceSet(CultureInfo.GetCultureInfo(language), true, false);
+            Assert.Empty(keys.Where(key => string.IsNullOrEmpty(texts.GetString(key))).Select(key => language + ": " + key));
+        }
     }
 }

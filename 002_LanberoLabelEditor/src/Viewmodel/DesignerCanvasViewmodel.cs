@@ -346,13 +346,22 @@ namespace Lanbero.LabelEditor.Viewmodel
             _DesignerItemViewmodels.Clear();
             // Re-adding in ascending ZIndex keeps the collection order matching the stacking
             // order. AddLoadedItem renumbers each id and the change handler subscribes each item
-            // again. No history push or selection change happens here.
+            // again. No history push happens here. The restored copies take the fields and tables
+            // of the lists again (as a loaded label does), so the tool bar shows them.
             foreach (DesignerItemViewmodel item in existingVM.OrderBy(v => v.ZIndex))
             {
+                DynamicTextLabelViewmodel text = item as DynamicTextLabelViewmodel;
+                if (text != null && text.PropertyType != null)
+                    text.PropertyType = _PropertyItems.FirstOrDefault(i => i.PropertyName == text.PropertyType.PropertyName);
+                DynamicTableViewmodel table = item as DynamicTableViewmodel;
+                if (table != null && table.PropertyType != null)
+                    table.PropertyType = _PropertyTableItems.FirstOrDefault(i => i.PropertyName == table.PropertyType.PropertyName);
                 AddLoadedItem(item);
             }
             // Undoing an add or a delete changes which fields and tables are on the canvas.
             UpdateUsedProperties();
+            // The selection follows to the restored copies, so the tool bar edits what is on the canvas.
+            SelectedItem = _DesignerItemViewmodels.LastOrDefault(i => i.IsSelected);
         }
 
         /// <summary>
