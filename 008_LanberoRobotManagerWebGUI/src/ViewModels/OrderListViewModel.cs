@@ -521,14 +521,12 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 		{
 			// Running orders (Order.IsRunningOrder) are those below SuccessfullyCompleted, or those up
 			// to FailedPartially (completed, replayed, retried, failed or partially failed) that changed
-			// in the last ten minutes. The second Where drops Failed orders (a robot's bar code read
-			// error fails the order) unless they changed in the last ten minutes. Newest OrderId comes
-			// first.
+			// in the last ten minutes; so a Failed order (a robot's bar code read error fails the order)
+			// comes only while it is that recent. Newest OrderId comes first.
 			var orderQueryRunning = RemoteDatabase.Orders.Expand(o => o.MediumType).Expand(o => o.Mediums).Expand(o => o.MediaSizeType)
 													.Expand(o => o.Client).Expand(o => o.CoverFormat)
 													.OrderByDescending(o => o.OrderId)
-													.Where(Order.IsRunningOrder)
-                                                    .Where(o => o.StateOrd != (int)OrderState.Failed || o.LastModifiedDate > DateTime.Now.AddMinutes(-10));
+													.Where(Order.IsRunningOrder);
 
 			if (OrdersLastModifiedDate != SQLDateTimeValues.MinValue)
 			{
