@@ -1,8 +1,8 @@
 // Stand-in for the ClearCanvas DICOM toolkit: the receiving side. StartListening opens a TCP port; each
-// connection gets a DicomServer that reads the A-ASSOCIATE-RQ, rejects it when it calls another AE title than the
-// listening one, negotiates its presentation contexts against
-// the listening parameters, asks the handler (made by the start delegate) to accept or reject, and then hands
-// every DIMSE message, release, abort, network error and read timeout to that handler.
+// connection gets a DicomServer that reads the A-ASSOCIATE-RQ, rejects it when it calls another AE title than
+// the listening one, negotiates its presentation contexts against the listening parameters, asks the handler
+// (made by the start delegate) to accept or reject, and then hands every DIMSE message, release, abort,
+// network error and read timeout to that handler.
 using System;
 using System.Collections.Generic;
 using System.IO;
