@@ -216,68 +216,72 @@ namespace Lanbero.LabelEditor.Code
             designerCanvasViewmodel.DynamicDataResolver = dynamicDataResolver;
             designerCanvasViewmodel.Medium = medium;
             Logger.Debug("Loading label file.");          
-            LabelFileObject o = LabelFileIO.Load(LabelTemplateFilename);
-
-            if (o == null)
+            try
             {
-                // Thrown after PrepareObjects, so DisposeObjects is not reached and the prepared
-                // objects stay referenced until the next call replaces them.
-                throw new Exception("Could not load Label-File.");
-            }
+                LabelFileObject o = LabelFileIO.Load(LabelTemplateFilename);
 
-            foreach (DesignerItemViewmodel item in o.ViewmodelList)
+                if (o == null)
+                {
+                    // Thrown inside the try block, so the finally block still runs DisposeObjects.
+                    throw new Exception("Could not load Label-File.");
+                }
+
+                foreach (DesignerItemViewmodel item in o.ViewmodelList)
+                {
+                    designerCanvasViewmodel.AddItem(item);
+                }
+
+                if (isLicensedVersion == false)
+                {
+                    AddUnlicensedLabels(designerCanvasViewmodel);
+                }
+
+
+                // Clipping keeps items that extend past the label area out of the bitmap.
+                myDesignerCanvas.ClipToBounds = true;
+                // The canvas is in no window, so layout never runs by itself. The grid is measured and
+                // arranged at the label size so that every item has a size and position before
+                // RenderTargetBitmap draws it.
+                Grid tempGrid = new Grid();
+
+                tempGrid.Width = o.LabelWidth;
+                tempGrid.Height = o.LabelHeight;
+
+                tempGrid.Children.Add(myDesignerCanvas);
+                tempGrid.Measure(new Size(o.LabelWidth, o.LabelHeight));
+                tempGrid.Arrange(new Rect(0, 0, o.LabelWidth, o.LabelHeight));
+
+                Logger.DebugFormat("Label measured and arranged with label-height {0} and label-width {1} in points.",o.LabelHeight, o.LabelWidth);
+
+                // This converts pixels to device-independent units so the Viewbox exactly covers the
+                // bitmap. For example, Resolution 300 at Dpi 300 gives 300 × 96 / 300 = 96 units, and
+                // 300 px at 300 dpi is one inch, which is 96 units. Resolution 100 at Dpi 96 gives 100
+                // units.
+                double ResolutionPixelPerUnits = Resolution * (96d / Dpi);
+
+                Viewbox viewbox = new Viewbox();
+                viewbox.Child = tempGrid;
+                // Fill stretches each axis independently, so a 400 × 200 label is distorted to fill
+                // the square output.
+                viewbox.Stretch = Stretch.Fill;
+                viewbox.Measure(new Size(ResolutionPixelPerUnits, ResolutionPixelPerUnits));
+                viewbox.Arrange(new Rect(0, 0, ResolutionPixelPerUnits, ResolutionPixelPerUnits));
+
+                // A bare filename has an empty directory name, so nothing is created and the file goes
+                // to the current directory.
+                string outputDirectory = Path.GetDirectoryName(OutputFilename);
+                if (!string.IsNullOrEmpty(outputDirectory) && !Directory.Exists(outputDirectory))
+                {
+                    Directory.CreateDirectory(outputDirectory);
+                }
+
+                RenderViewBoxToFile(OutputFilename, Resolution, Dpi, LabelBitmapType, PDFWriterCallback, viewbox);
+            }
+            finally
             {
-                designerCanvasViewmodel.AddItem(item);
+                // This runs whether rendering succeeds or an exception is thrown above.
+                DisposeObjects();          
             }
-
-            if (isLicensedVersion == false)
-            {
-                AddUnlicensedLabels(designerCanvasViewmodel);
-            }
-
-
-            // Clipping keeps items that extend past the label area out of the bitmap.
-            myDesignerCanvas.ClipToBounds = true;
-            // The canvas is in no window, so layout never runs by itself. The grid is measured and
-            // arranged at the label size so that every item has a size and position before
-            // RenderTargetBitmap draws it.
-            Grid tempGrid = new Grid();
-
-            tempGrid.Width = o.LabelWidth;
-            tempGrid.Height = o.LabelHeight;
-
-            tempGrid.Children.Add(myDesignerCanvas);
-            tempGrid.Measure(new Size(o.LabelWidth, o.LabelHeight));
-            tempGrid.Arrange(new Rect(0, 0, o.LabelWidth, o.LabelHeight));
-
-            Logger.DebugFormat("Label measured and arranged with label-height {0} and label-width {1} in points.",o.LabelHeight, o.LabelWidth);
-
-            // This converts pixels to device-independent units so the Viewbox exactly covers the
-            // bitmap. For example, Resolution 300 at Dpi 300 gives 300 × 96 / 300 = 96 units, and
-            // 300 px at 300 dpi is one inch, which is 96 units. Resolution 100 at Dpi 96 gives 100
-            // units.
-            double ResolutionPixelPerUnits = Resolution * (96d / Dpi);
-
-            Viewbox viewbox = new Viewbox();
-            viewbox.Child = tempGrid;
-            // Fill stretches each axis independently, so a 400 × 200 label is distorted to fill
-            // the square output.
-            viewbox.Stretch = Stretch.Fill;
-            viewbox.Measure(new Size(ResolutionPixelPerUnits, ResolutionPixelPerUnits));
-            viewbox.Arrange(new Rect(0, 0, ResolutionPixelPerUnits, ResolutionPixelPerUnits));
-
-            // A bare filename has an empty directory name, so nothing is created and the file goes
-            // to the current directory.
-            string outputDirectory = Path.GetDirectoryName(OutputFilename);
-            if (!string.IsNullOrEmpty(outputDirectory) && !Directory.Exists(outputDirectory))
-            {
-                Directory.CreateDirectory(outputDirectory);
-            }
-
-            RenderViewBoxToFile(OutputFilename, Resolution, Dpi, LabelBitmapType, PDFWriterCallback, viewbox);
-            // This is reached only when rendering succeeds. An exception anywhere above skips the
-            // cleanup.
-            DisposeObjects();          
         }
 
         /// <summary> Method loading label file and returning canvas object.</summary>
@@ -287,13 +291,16 @@ namespace Lanbero.LabelEditor.Code
         /// <param name="dynamicDataResolver">Delegate to method parsing dynamic data (BLOB or filename) depend on delegate property, see member DelegatePropertyTypeEnum</param>
         public static void LoadLabelFile(object medium, out System.Windows.Controls.Canvas outputCanvas, string LabelTemplateFilename, Func<object, string, List<string>> dynamicDataResolver, bool isLicensedVersion)
         {
-            // This follows the same setup as RenderLabelFiles but without its null check. If Load
-            // returns null, the foreach throws NullReferenceException instead of the descriptive
-            // exception.
+            // This follows the same setup as RenderLabelFiles, including its null check.
             PrepareObjects();
             designerCanvasViewmodel.DynamicDataResolver = dynamicDataResolver;
             designerCanvasViewmodel.Medium = medium;
             LabelFileObject o = LabelFileIO.Load(LabelTemplateFilename);
+            if (o == null)
+            {
+                DisposeObjects();
+                throw new Exception("Could not load Label-File.");
+            }
             foreach (DesignerItemViewmodel item in o.ViewmodelList)
             {
                 designerCanvasViewmodel.AddItem(item);
