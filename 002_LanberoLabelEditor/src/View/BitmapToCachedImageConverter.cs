@@ -1,8 +1,9 @@
 /*
  * Turns a System.Drawing bitmap into a frozen WPF BitmapImage for bindings, and keeps one image
  * per pixel fingerprint in a static dictionary that every converter instance shares. Convert
- * samples three rows of the bitmap to build a sum. If that sum is already a key it returns the
- * stored image; otherwise it encodes the bitmap to bytes, loads them into a new BitmapImage,
+ * samples three rows of the bitmap to build a sum and encodes the bitmap to bytes. If that sum is
+ * already a key and the stored image was loaded from the same bytes it returns the stored image;
+ * otherwise it loads the bytes into a new BitmapImage,
  * freezes it and stores it under the sum. ConvertBack always throws, so bindings that use it must
  * be one-way.
  */
@@ -13,6 +14,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 
@@ -64,11 +66,18 @@ namespace Lanbero.LabelEditor.View
                 checksum += bitmap.GetPixel(width, bitmap.Height / 4 * 3).B;
             }
 
-            // A hit hands back the same frozen instance for every later call with that sum, so no
-            // new decode happens.
+            System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(bitmap.GetType());
+            byte[] bitmapBytes = (byte[])converter.ConvertTo(bitmap, typeof(byte[]));
+
+            // A hit hands back the same frozen instance for every later call with that sum and the
+            // same encoded bytes, so no new decode happens.
             if (CachedImages.ContainsKey(checksum) == true)
             {
-                return CachedImages[checksum];
+                MemoryStream cachedStream = CachedImages[checksum].StreamSource as MemoryStream;
+                if (cachedStream != null && cachedStream.ToArray().SequenceEqual(bitmapBytes))
+                {
+                    return CachedImages[checksum];
+                }
             }
 
             BitmapImage bitmapImage = new BitmapImage();
@@ -77,10 +86,9 @@ namespace Lanbero.LabelEditor.View
             bitmapImage.BeginInit();
 
             //cast byte array back to memory stream, return as image.
-            System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(bitmap.GetType());
             // The bitmap's type converter serializes it to a byte array, and that array becomes
             // the stream the image decodes from.
-            MemoryStream memoryStream = new MemoryStream((byte[])converter.ConvertTo(bitmap, typeof(byte[])));
+            MemoryStream memoryStream = new MemoryStream(bitmapBytes);
 
             bitmapImage.StreamSource = memoryStream;
 
