@@ -52,8 +52,13 @@ namespace Lanbero.LabelEditor.View
 
         protected void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Any other DataContext, including null, leaves the existing cells and subscriptions
-            // as they are.
+            var oOldViewModel = e.OldValue as DynamicTableViewmodel;
+            if (oOldViewModel != null)
+            {
+                oOldViewModel.PropertyChanged -= this.ViewmodelPropertyChanged;
+            }
+
+            // Any other DataContext, including null, leaves the existing cells as they are.
             if (!(DataContext is DynamicTableViewmodel))
             {
                 return;
@@ -79,6 +84,10 @@ namespace Lanbero.LabelEditor.View
         protected void ViewmodelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var viewmodel = DataContext as DynamicTableViewmodel;
+            if (viewmodel == null)
+            {
+                return;
+            }
           
             // Only TextBlock children are updated; any other child is skipped.
             if (e.PropertyName == "FontFamily")
@@ -396,7 +405,7 @@ namespace Lanbero.LabelEditor.View
 
         ~DynamicTableGridView()
         {
-            // The finalizer path also detaches the handlers through the Dispatcher.
+            // The finalizer path does not touch the handlers or the Dispatcher.
             Dispose(false);
         }
 
@@ -408,11 +417,11 @@ namespace Lanbero.LabelEditor.View
 
         private void Dispose(bool calledExplicitly)
         {
-            if (!disposed)
+            if (!disposed && calledExplicitly)
             {
                 // Dispatcher.Invoke runs the delegate synchronously on the element's thread, where
-                // DataContext and its events must be accessed; calledExplicitly is never read, so
-                // both paths do the same work.
+                // DataContext and its events must be accessed; only an explicit Dispose does this
+                // work.
                 Dispatcher.Invoke((Action)delegate
                 { 
                     DataContextChanged -= this.OnDataContextChanged;
