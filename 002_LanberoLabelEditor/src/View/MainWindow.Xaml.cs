@@ -393,7 +393,7 @@ namespace Lanbero.LabelEditor.View
         /// </summary>
         private void NewCDLabelFileMenuItem_Click(object sender, RoutedEventArgs e)
             {
-            SaveChangesQuestion();
+            if (!SaveChangesQuestion()) { return; }
 
             _viewModel.SetSize(400, 400);
             _labelFileViewmodel.NewCDLabel();
@@ -405,7 +405,7 @@ namespace Lanbero.LabelEditor.View
         /// </summary>
         private void NewPasswordPrintoutFileMenuItem_Click(object sender, RoutedEventArgs e)
             {
-            SaveChangesQuestion();
+            if (!SaveChangesQuestion()) { return; }
 
             _viewModel.SetSize(0, 0);
 
@@ -618,12 +618,16 @@ namespace Lanbero.LabelEditor.View
             }
 
         /// <summary>
-        /// The canvas is cleaned up first, then the user is asked about unsaved changes.
+        /// The user is asked about unsaved changes first, then the canvas is cleaned up.
         /// </summary>
         private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
             {
+            if (!this.SaveChangesQuestion())
+                {
+                e.Cancel = true;
+                return;
+                }
             this.MyDesignerCanvas.Cleanup();
-            this.SaveChangesQuestion();
 
             }
         #endregion
