@@ -17,8 +17,8 @@ namespace Lanbero.LabelEditor.View
     public class MultiColorGrid : Grid
     {
         /// <summary>
-        /// Registered in the static constructor. None of them sets AffectsRender, so changing one
-        /// does not by itself make WPF call OnRender again.
+        /// Registered in the static constructor. Those that OnRender reads set AffectsRender, so
+        /// changing one makes WPF call OnRender again.
         /// </summary>
         public static readonly DependencyProperty ShowOuterFrameProperty;
         public static readonly DependencyProperty OuterFrameColorProperty;       
@@ -59,6 +59,11 @@ namespace Lanbero.LabelEditor.View
             // FirstBackgroundColor, and rows 3, 5 and so on use SecondBackgroundColor.
             int rowNumber = 1;
 
+            // Runs before the cells, so anything the base panel draws, such as its Background,
+            // lies beneath them. Child elements are separate visuals and still appear above
+            // both.
+            base.OnRender(dc);
+
             try
             {
              
@@ -71,11 +76,11 @@ namespace Lanbero.LabelEditor.View
                     foreach (ColumnDefinition cDef in this.ColumnDefinitions)
                     {                        
                         Double actWidth = 0;                      
-                        // The last column is drawn 2 units narrower, so it ends where the outer
-                        // frame's stroke ends. Example: a last column at offset 150, 50 wide, in a
+                        // The last column is drawn up to 2 units narrower, so it ends where the
+                        // outer frame's stroke ends. Example: a last column at offset 150, 50 wide, in a
                         // 200-wide grid is drawn from 150 to 198.
                         if (colNumber == ColumnDefinitions.Count)
-                            actWidth = 2;
+                            actWidth = Math.Min(2, cDef.ActualWidth);
 
                         if (rowNumber == 1)
                         {
@@ -107,21 +112,16 @@ namespace Lanbero.LabelEditor.View
             {               
             }
 
-            // Runs after the cells, so anything the base panel draws, such as its Background,
-            // lands on top of them. Child elements are separate visuals and still appear above
-            // both.
-            base.OnRender(dc);
             if (ShowOuterFrame == true)
             {
                 // The pen is centred on the rectangle edge, so insetting by half the thickness
                 // puts the stroke's outer edge at 0. Example: thickness 2 on a 200 x 100 grid
                 // gives Rect(1, 1, 196, 98), whose stroke spans 0 to 198 across and 0 to 100 down.
-                // ActualWidth must be at least thickness + 2 and ActualHeight at least thickness;
-                // otherwise Rect throws here, outside the try.
+                // Smaller sizes give an empty width or height rather than a negative one.
                 Rect rect = new Rect(OuterFrameThickness / 2.0, 
                                     OuterFrameThickness / 2.0,                                     
-                                    this.ActualWidth - OuterFrameThickness - 2.0, 
-                                    this.ActualHeight - OuterFrameThickness);
+                                    Math.Max(0, this.ActualWidth - OuterFrameThickness - 2.0), 
+                                    Math.Max(0, this.ActualHeight - OuterFrameThickness));
                 dc.DrawRectangle(Brushes.Transparent,
                     new Pen(OuterFrameColor, OuterFrameThickness), rect);
             }
@@ -141,18 +141,18 @@ namespace Lanbero.LabelEditor.View
 
             
             ShowOuterFrameProperty = DependencyProperty.Register("ShowOuterFrame", typeof(Boolean), typeof(MultiColorGrid),
-                    new UIPropertyMetadata(false));
+                    new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender));
 
            
             OuterFrameColorProperty = DependencyProperty.Register("OuterFrameColor", typeof(Brush), typeof(MultiColorGrid),
-                    new UIPropertyMetadata(Brushes.Black));
+                    new FrameworkPropertyMetadata(Brushes.Black, FrameworkPropertyMetadataOptions.AffectsRender));
 
             OuterFrameThicknessProperty = DependencyProperty.Register("OuterFrameThickness", typeof(Double), typeof(MultiColorGrid),
-                    new UIPropertyMetadata((Double)1));
+                    new FrameworkPropertyMetadata((Double)1, FrameworkPropertyMetadataOptions.AffectsRender));
 
             TitleBackgroundColorProperty = DependencyProperty.Register("TitleBackgroundColor",
                 typeof(Brush), typeof(MultiColorGrid),
-                    new UIPropertyMetadata(Brushes.Black));
+                    new FrameworkPropertyMetadata(Brushes.Black, FrameworkPropertyMetadataOptions.AffectsRender));
 
             TitleTextColorProperty = DependencyProperty.Register("TitleTextColor", 
                 typeof(Brush), typeof(MultiColorGrid),
@@ -160,15 +160,15 @@ namespace Lanbero.LabelEditor.View
 
             ShowInnerGridLinesProperty = DependencyProperty.Register("ShowInnerGridLines",
                 typeof(Boolean), typeof(MultiColorGrid),
-                    new UIPropertyMetadata(false));
+                    new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender));
 
             InnerGridLinesColorProperty = DependencyProperty.Register("InnerGridLinesColor",
                 typeof(Brush), typeof(MultiColorGrid),
-                    new UIPropertyMetadata(Brushes.Black));
+                    new FrameworkPropertyMetadata(Brushes.Black, FrameworkPropertyMetadataOptions.AffectsRender));
 
             InnerGridLinesThicknessProperty = DependencyProperty.Register("InnerGridLinesThickness", 
                 typeof(Double), typeof(MultiColorGrid),
-                    new UIPropertyMetadata((Double)1));
+                    new FrameworkPropertyMetadata((Double)1, FrameworkPropertyMetadataOptions.AffectsRender));
 
             DataCellsTextColorProperty = DependencyProperty.Register("DataCellsTextColor", 
                 typeof(Brush), typeof(MultiColorGrid),
@@ -180,11 +180,11 @@ namespace Lanbero.LabelEditor.View
 
             FirstBackgroundColorProperty = DependencyProperty.Register("FirstBackgroundColor",
                 typeof(Brush), typeof(MultiColorGrid),
-                    new UIPropertyMetadata(Brushes.Black));
+                    new FrameworkPropertyMetadata(Brushes.Black, FrameworkPropertyMetadataOptions.AffectsRender));
 
             SecondBackgroundColorProperty = DependencyProperty.Register("SecondBackgroundColor",
               typeof(Brush), typeof(MultiColorGrid),
-                  new UIPropertyMetadata(Brushes.Black));
+                  new FrameworkPropertyMetadata(Brushes.Black, FrameworkPropertyMetadataOptions.AffectsRender));
 
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(MultiColorGrid),
                                                    new FrameworkPropertyMetadata(typeof(MultiColorGrid)));
