@@ -3,6 +3,7 @@
  */
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 
@@ -24,9 +25,17 @@ namespace Lanbero.LabelEditor.View
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Any text that WPF's ColorConverter parses is accepted, including named colours such
-            // as "Red", and the result is unboxed straight to Color, so the binding gets a Color
-            // value and no fallback.
-            return (Color)ColorConverter.ConvertFromString(value as string);
+            // as "Red", and the result is returned as a Color, so the binding gets a Color value,
+            // or its fallback when the text is missing or is not a colour.
+            try
+            {
+                Color? color = ColorConverter.ConvertFromString(value as string) as Color?;
+                return color.HasValue ? (object)color.Value : DependencyProperty.UnsetValue;
+            }
+            catch (FormatException)
+            {
+                return DependencyProperty.UnsetValue;
+            }
         }
 
         /// <summary>
