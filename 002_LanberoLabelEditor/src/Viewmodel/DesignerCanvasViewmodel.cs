@@ -692,18 +692,19 @@ namespace Lanbero.LabelEditor.Viewmodel
             if (item is BackgroundImageViewmodel)
                 return; // never back
 
+            int bottomZ = _DesignerItemViewmodels.Any(i => i is BackgroundImageViewmodel) ? 1 : 0;
             // first, increment the Z value of every element below the provided element
             foreach (DesignerItemViewmodel child in _DesignerItemViewmodels)
             {
                 // Example: with Z 0, 1, 2, 3 and the item at 2, the items at 0 and 1 rise to 1 and
                 // 2. The item then takes 0, so the indexes stay 0 to 3 without gaps or duplicates.
-                if (child.ZIndex < item.ZIndex)
+                if (child.ZIndex < item.ZIndex && !(child is BackgroundImageViewmodel))
                 {
                     child.ZIndex += 1;
                 }
             }
             // after, put the provided element to the back
-            item.ZIndex = 0;
+            item.ZIndex = bottomZ;
             IsChanged = true;
         }
 
@@ -815,10 +816,12 @@ namespace Lanbero.LabelEditor.Viewmodel
             if (item is BackgroundImageViewmodel)
                 return; // never move
 
-            // The item moves down one unless it is already at 0. The item that now shares its
-            // ZIndex moves up, so they swap. Example: an item at 2 goes to 1 and the old 1 goes to
-            // 2. At 0 the item stays, and any other item at 0 is raised to 1.
-            if (item.ZIndex != 0)
+            // The item moves down one unless it is already at the bottom (0, or 1 above a
+            // background). The item that now shares its ZIndex moves up, so they swap. Example: an
+            // item at 2 goes to 1 and the old 1 goes to 2. At the bottom the item stays, and any
+            // other item there is raised by one.
+            int bottomZ = _DesignerItemViewmodels.Any(i => i is BackgroundImageViewmodel) ? 1 : 0;
+            if (item.ZIndex > bottomZ)
             {
                 item.ZIndex -= 1;
             }
@@ -1117,6 +1120,7 @@ namespace Lanbero.LabelEditor.Viewmodel
                 // Marking the property used before adding keeps the next call from binding the
                 // same property.
                 freePropertyItem.IsUsed = true;
+                _NotUsedPropertyItems.Refresh();
                 AddItem(NewDynamicText);
             }
         }
@@ -1149,6 +1153,7 @@ namespace Lanbero.LabelEditor.Viewmodel
             NewDynamicTable.Alignment = "Left";
             NewDynamicTable.FrameColor = "#FF000000";
             freePropertyItem.IsUsed = true;
+            _NotUsedPropertyTableItems.Refresh();
             AddItem(NewDynamicTable);
         }
 
