@@ -38,6 +38,7 @@ namespace Lanbero.LabelEditor.Viewmodel
         private bool _IsResizable;
         private bool _IsMoveable;
         private bool _IsZIndexChangeable;
+        private bool _SyncingVisibility;
 
         #endregion data members
 
@@ -191,13 +192,16 @@ namespace Lanbero.LabelEditor.Viewmodel
                 if (value == _IsVisible)
                     return;
                 // IsVisible and Visibility set each other, and the equality checks stop the
-                // exchange after one round. One change therefore raises DoHistoryPush from both
-                // setters.
-                RaiseDoHistoryPush();
+                // exchange after one round. Only the setter that starts a change raises
+                // DoHistoryPush.
+                if (!_SyncingVisibility)
+                    RaiseDoHistoryPush();
  
                 _IsVisible = value;
                 OnPropertyChanged("IsVisible");
-                Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+                _SyncingVisibility = true;
+                try { Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
+                finally { _SyncingVisibility = false; }
             }
         }
 
@@ -209,13 +213,16 @@ namespace Lanbero.LabelEditor.Viewmodel
             {
                 if (value == _Visibility)
                     return;
-                RaiseDoHistoryPush();
+                if (!_SyncingVisibility)
+                    RaiseDoHistoryPush();
 
                 _Visibility = value;
                 OnPropertyChanged("Visibility");
                 // Hidden maps to IsVisible false, which sets Visibility back to Collapsed, so
                 // assigning Hidden leaves the item Collapsed.
-                IsVisible = (value == Visibility.Visible);
+                _SyncingVisibility = true;
+                try { IsVisible = (value == Visibility.Visible); }
+                finally { _SyncingVisibility = false; }
             }
         }
 
