@@ -51,9 +51,8 @@ namespace Lanbero.LabelEditor.Viewmodel
             // does the filling.
             PropertyType = thisType;
             Rows = 2;
-            // The handler is attached here only, and Dispose detaches it from the current
-            // PropertyType.
-            PropertyType.PropertyChanged += PropertyTypeChanged;
+            // The PropertyType setter attaches the handler, and Dispose detaches it from the
+            // current PropertyType.
         }
 
         private void PropertyTypeChanged(object sender, PropertyChangedEventArgs e)
@@ -77,13 +76,13 @@ namespace Lanbero.LabelEditor.Viewmodel
                 {
                     for (int j = 0; j < PropertyType.Columns; j++ )
                     {
-                        // Every row after the first is overwritten with the first row, including
-                        // texts already present. Example: Columns 3, Rows 2, texts [a,b,c].
-                        // Indices 0 to 2 copy onto themselves, then 3 to 5 are added as a, b, c,
+                        // Texts already present are kept; missing slots are filled from the first
+                        // row. Example: Columns 3, Rows 2, texts [a,b,c].
+                        // Indices 0 to 2 are kept, then 3 to 5 are added as a, b, c,
                         // giving [a,b,c,a,b,c].
                         if (PropertyType.Columns * i + j < PropertyType.ContentTexts.Count())
                         {
-                            PropertyType.ContentTexts[PropertyType.Columns * i + j] = PropertyType.ContentTexts[j];
+                            continue;
                         }
                         else
                         {
@@ -117,7 +116,11 @@ namespace Lanbero.LabelEditor.Viewmodel
                     return;
                 RaiseDoHistoryPush();
 
+                if (_PropertyType != null)
+                    _PropertyType.PropertyChanged -= PropertyTypeChanged;
                 _PropertyType = value;
+                if (_PropertyType != null)
+                    _PropertyType.PropertyChanged += PropertyTypeChanged;
                 // FillRows runs before the notification so listeners see a filled text list.
                 FillRows();
                 OnPropertyChanged("PropertyType");
