@@ -180,7 +180,11 @@ namespace Lanbero.LabelEditor.Viewmodel
             {
                 if (value == _ColumnDefinitions)
                     return;
+                if (_ColumnDefinitions != null)
+                    _ColumnDefinitions.CollectionChanged -= ColumnDefinitionsChanged;
                 _ColumnDefinitions = value;
+                if (_ColumnDefinitions != null)
+                    _ColumnDefinitions.CollectionChanged += ColumnDefinitionsChanged;
                 OnPropertyChanged("ColumnDefinitions");
             }
         }
