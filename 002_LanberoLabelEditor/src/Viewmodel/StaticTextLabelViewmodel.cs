@@ -35,8 +35,8 @@ namespace Lanbero.LabelEditor.Viewmodel
                     RaiseDoHistoryPush();
                     _Text = value;
                     OnPropertyChanged("Text");
-                    // Stored after the notification. The ActualWidth setter reads it, and nothing
-                    // here clears it, so later width changes are also measured against it.
+                    // Stored after the notification. The ActualWidth setter reads it once and then
+                    // clears it, so only the next width change is measured against it.
                     OldRightValueOnTextChange = X + ActualWidth;
                 }
             }
@@ -65,6 +65,8 @@ namespace Lanbero.LabelEditor.Viewmodel
                     // Same example centred: X = 10 - 20 / 2 = 0, and the centre stays at 35.
                     X = (X - (X + ActualWidth - OldRightValueOnTextChange.Value) / 2.0);
                 }
+
+                OldRightValueOnTextChange = null;
             }
         }
     }
