@@ -17,7 +17,7 @@ namespace Lanbero.RobotDevice
     public class RobotDeviceException : Exception
     {
         // Constructors 
-        private RobotDeviceException()
+        public RobotDeviceException()
         {
         }
 
@@ -25,7 +25,7 @@ namespace Lanbero.RobotDevice
         /// Initializes a new instance of the RobotDeviceException class with a specified error message.
         /// </summary>
         /// <param name="message">The message that describes the error.</param>
-        private RobotDeviceException(string message)
+        public RobotDeviceException(string message)
             : base(message)
         {
         }
@@ -35,7 +35,7 @@ namespace Lanbero.RobotDevice
         /// </summary>
         /// <param name="info">The SerializationInfo that holds the serialized object data about the exception being thrown.</param>
         /// <param name="context">The StreamingContext that contains contextual information about the source or destination.</param>
-        private RobotDeviceException(SerializationInfo info, StreamingContext context)
+        protected RobotDeviceException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
         }
@@ -46,7 +46,7 @@ namespace Lanbero.RobotDevice
         /// </summary>
         /// <param name="message">The error message that explains the reason for the exception.</param>
         /// <param name="innerException">The exception that is the cause of the current exception. If the innerException parameter is not a null reference (Nothing in Visual Basic), the current exception is raised in a catch block that handles the inner exception.</param>
-        private RobotDeviceException(string message, Exception innerException)
+        public RobotDeviceException(string message, Exception innerException)
             : base(message, innerException)
         {
         }
