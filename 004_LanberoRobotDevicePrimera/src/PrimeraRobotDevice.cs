@@ -727,6 +727,7 @@ namespace Lanbero.RobotDevice.Primera
             // The volume id serves as the job id. AbortMediumJob and the refresh lookups use this
             // same name for the files in the hot folder and for the status object's job lists.
             jobStatus.JobID = medium.VolumeId;
+            jobStatus.LastUpdatedAt = DateTime.Now;
             // Tracking starts at the JRQ ending. Later refreshes move the job on by checking which
             // job file exists.
             jobStatus.PrimeraJobFileEnding = PrimeraJobFileEnding.JRQ;
@@ -773,6 +774,7 @@ namespace Lanbero.RobotDevice.Primera
             // JobName names the job file and is the id used for tracking, so it must not clash
             // with another job's name or volume id.
             jobStatus.JobID = JobName;
+            jobStatus.LastUpdatedAt = DateTime.Now;
             jobStatus.PrimeraJobFileEnding = PrimeraJobFileEnding.JRQ;
             JobInfoList.Add(jobStatus);
 
@@ -946,6 +948,12 @@ namespace Lanbero.RobotDevice.Primera
         /// <param name="binName">enum type for selecting check bin</param>
         public void CheckBin(BinNames binName)
         {
+            // store old count of medias to not falsely assign checked event
+            _OldLeftBinValue = PrimeraStatus.GetDiscsInLeftBin();
+            // Both counts are stored whichever bin is named, so a check on one bin also resets the
+            // baseline used for the other.
+            _OldRightBinValue = PrimeraStatus.GetDiscsInRightBin();
+
             // Any name other than left or right records no command time. The check command is
             // still sent, but no BinsChecked event will follow from it.
             switch (binName)
@@ -959,12 +967,6 @@ namespace Lanbero.RobotDevice.Primera
                     _CheckRightBinCommandTime = DateTime.Now;
                     break;
             }
-
-            // store old count of medias to not falsely assign checked event
-            _OldLeftBinValue = PrimeraStatus.GetDiscsInLeftBin();
-            // Both counts are stored whichever bin is named, so a check on one bin also resets the
-            // baseline used for the other.
-            _OldRightBinValue = PrimeraStatus.GetDiscsInRightBin();
 
             // check the bin
             PrimeraStatus.CheckBins(HotFolderPath);
@@ -1046,9 +1048,6 @@ namespace Lanbero.RobotDevice.Primera
             {
                 if (JobInfoListElement != null)
                 {
-                    // Every tracked job is stamped on each refresh pass, whether or not its state
-                    // changes.
-                    JobInfoListElement.LastUpdatedAt = DateTime.Now;
                     // A failure for one job is swallowed, so the remaining jobs in the list are
                     // still analysed.
                     try
@@ -1069,6 +1068,13 @@ namespace Lanbero.RobotDevice.Primera
                         if (JobInfoListElement != ActiveJobsElement)
                         {
                             AnalyseJobStatus(JobInfoListElement, ActiveJobsElement);
+                        }
+
+                        // The job is stamped after analysis unless it is in the INP stage without
+                        // status text, so the ROBOT_ERROR timeout can elapse.
+                        if (JobInfoListElement.PrimeraJobFileEnding != PrimeraJobFileEnding.INP || (ActiveJobsElement != null && ActiveJobsElement.CurrentStatus != null))
+                        {
+                            JobInfoListElement.LastUpdatedAt = DateTime.Now;
                         }
                     }
                     catch (Exception)
