@@ -59,15 +59,15 @@ namespace Lanbero.RobotDevice.Primera
 
             _createsOwnBackupFile = createBackupFile;
 
-            // IDNumber keeps the last single digit found in index, not the whole number: "Tray12"
-            // sets 1, then 2, and ends at 2, while an index without digits leaves -1.
+            // IDNumber keeps the last run of digits found in index as a whole number: "Tray12"
+            // sets 1, then 12, and ends at 12, while an index without digits leaves -1.
             _IDNumber = -1;
             int n;
             for (int i = 0; i < index.Length; i++)
             {
                 if (int.TryParse(index.Substring(i, 1), out n))
                 {
-                    _IDNumber = n;
+                    _IDNumber = (i > 0 && index[i - 1] >= '0' && index[i - 1] <= '9') ? _IDNumber * 10 + n : n;
                 }
             }
 
@@ -87,8 +87,8 @@ namespace Lanbero.RobotDevice.Primera
                 // the backup name is still null.
                 SetBackupFilePath();
                 CreateBackupFile();
-                // An IOException during the copy was swallowed, so this may open a missing or
-                // older backup.
+                // An IOException during the copy reaches the caller; only when the status file is
+                // missing may this open a missing or older backup.
                 StatusFile = new IniFile(_StatusBackupFilename);
             }
             else
@@ -154,20 +154,13 @@ namespace Lanbero.RobotDevice.Primera
 
         protected void CreateBackupFile()
         {
-            // For a rooted StatusFilename, Path.Combine returns it unchanged, so original is the
-            // status file itself.
-            string original = Path.Combine(StatusFilePath, StatusFilename);
+            // StatusFilename already includes its folder, so original is the status file itself.
+            string original = StatusFilename;
             if (File.Exists(original) && (StatusBackupFilename != null))
             {
-                try
-                {
-                    // Overwrites any earlier backup; an IOException such as a sharing conflict is
-                    // ignored, while other exceptions reach the caller.
-                    File.Copy(original, StatusBackupFilename, true);
-                }
-                catch (IOException)
-                {
-                }
+                // Overwrites any earlier backup; an IOException such as a sharing conflict
+                // reaches the caller, as other exceptions do.
+                File.Copy(original, StatusBackupFilename, true);
             }
         }
 
