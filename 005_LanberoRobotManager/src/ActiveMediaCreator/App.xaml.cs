@@ -33,7 +33,6 @@ namespace Lanbero.RobotManager.ActiveMediaCreator
 
         static App()
         {
-            Logger = LogManager.GetLogger(typeof(App));
             try
             {
 
@@ -69,6 +68,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator
                 MessageBox.Show(ex.ToString(), "Failed to start application", MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
+            Logger = LogManager.GetLogger(typeof(App));
         }
 
         private void HandleUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
@@ -94,10 +94,17 @@ namespace Lanbero.RobotManager.ActiveMediaCreator
 
                 try
                 {
-                    RegistryKey ndpKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP");
-                    string[] versionNames = ndpKey.GetSubKeyNames();
-                    double frameworkVersion = Convert.ToDouble(versionNames[versionNames.Length - 1].Remove(0, 1), CultureInfo.InvariantCulture);
-                    int servicePack = Convert.ToInt32(ndpKey.OpenSubKey(versionNames[versionNames.Length - 1]).GetValue("SP", 0));
+                    double frameworkVersion;
+                    int servicePack;
+                    using (RegistryKey ndpKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP"))
+                    {
+                        string[] versionNames = ndpKey.GetSubKeyNames();
+                        frameworkVersion = Convert.ToDouble(versionNames[versionNames.Length - 1].Remove(0, 1), CultureInfo.InvariantCulture);
+                        using (RegistryKey spKey = ndpKey.OpenSubKey(versionNames[versionNames.Length - 1]))
+                        {
+                            servicePack = Convert.ToInt32(spKey.GetValue("SP", 0));
+                        }
+                    }
 
                     if (frameworkVersion < 4d)
                     {
