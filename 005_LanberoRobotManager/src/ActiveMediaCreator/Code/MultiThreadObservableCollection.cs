@@ -39,7 +39,7 @@ namespace Lanbero.RobotManager
                 return;
             }
 
-            this.creationSyncContext.Post(state => this.OnCollectionChangedInternal(e), null);
+            this.creationSyncContext.Send(state => this.OnCollectionChangedInternal(e), null);
         }
 
         private void InstallSynchronizationContext()
