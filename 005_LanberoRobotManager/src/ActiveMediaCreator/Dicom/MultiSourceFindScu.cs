@@ -217,7 +217,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
             if(serieItem == null)
                 throw new ArgumentException("Serie Argument must be of type SeriesItemViewModel and not null.");
 
-            List<StationViewModel> stations = Stations.ToList();
+            StationsList stations = serieItem.Sources;
 
             if (stations.Count == 0)
                 throw new InvalidOperationException("No source stations defined.");
@@ -272,6 +272,10 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
             });
 
             allCompletedEvent.WaitOne();
+
+            foreach (ManualResetEvent completedEvent in completedEvents)
+                completedEvent.Close();
+            allCompletedEvent.Close();
 
             return mergedResults;
         }
@@ -408,6 +412,10 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
 
             allCompletedEvent.WaitOne();
 
+            foreach (ManualResetEvent completedEvent in completedEvents)
+                completedEvent.Close();
+            allCompletedEvent.Close();
+
             return mergedResults;
         }
 
@@ -459,6 +467,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                 findScu.MaxResults = 100;
 
                 bool cancelScuStatusPolling = false;
+                ManualResetEvent pollingStopped = new ManualResetEvent(false);
+                Action stopPolling = delegate { cancelScuStatusPolling = true; pollingStopped.WaitOne(); };
                 ThreadPool.QueueUserWorkItem(delegate(object dummy)
                     {
                         do
@@ -472,6 +482,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                             Thread.Sleep(50);
                         }
                         while (!cancelScuStatusPolling);
+
+                        pollingStopped.Set();
                     }
                     );
 
@@ -520,6 +532,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                         }
                     }
 
+                    stopPolling();
+
                     if (findScu.ResultStatus == DicomState.Success)
                     {
                         station.LastStatus = ScuStatus.SuccessfullyCompleted;
@@ -528,14 +542,15 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                 }
                 catch (Exception ex)
                 {
-                    cancelScuStatusPolling = true;
+                    stopPolling();
 
                     station.LastStatus = ScuStatus.Failed;
                     station.LastStatusDescription = ex.Message;
                 }
                 finally
                 {
-                    cancelScuStatusPolling = true;
+                    stopPolling();
+                    pollingStopped.Close();
 
                     if (findScu.ResultStatus != DicomState.Success)
                         station.LastStatus = ScuOperationStatus2ScuStatus(findScu.Status);
@@ -642,6 +657,9 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
             }
 
             WaitHandle.WaitAll(completedEvents);
+
+            foreach (ManualResetEvent completedEvent in completedEvents)
+                completedEvent.Close();
 
             return mergedResults;
         }
