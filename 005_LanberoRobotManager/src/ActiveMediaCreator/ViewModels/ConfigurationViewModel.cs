@@ -54,8 +54,8 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
         #region Private Methods
         /// <summary>
         /// Runs on every change. Once exactly one station remains, it becomes the query target.
-        /// During LoadFromUserSettings this also marks the first loaded station, whatever flag it
-        /// was saved with.
+        /// During LoadFromUserSettings this also marks the first loaded station, and the saved flag
+        /// is restored right after the Add.
         /// </summary>
         private void StationsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -121,9 +121,9 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                 stationVm.Host = station.Host;
                 stationVm.Port = station.Port;
                 stationVm.AETitle = station.AETitle;
-                stationVm.IsQueryTarget = station.IsQueryTarget;
                 stationVm.AcceptedModalities = station.AcceptedModalities;
                 Stations.Add(stationVm);
+                stationVm.IsQueryTarget = station.IsQueryTarget;
             }
             // A new collection is created through the private setter instead of refilling the
             // existing one.
@@ -283,7 +283,16 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                 if (value != _ReferringPhysicianNames)
                 {
                     _ReferringPhysicianNames = value;
+                    if (value != null)
+                    {
+                        value.CollectionChanged += (sender, e) =>
+                        {
+                            OnPropertyChanged("ReferringPhysicianNames");
+                            OnPropertyChanged("ReferringPhysicianNamesAsCSV");
+                        };
+                    }
                     OnPropertyChanged("ReferringPhysicianNames");
+                    OnPropertyChanged("ReferringPhysicianNamesAsCSV");
                 }
             }
         }
