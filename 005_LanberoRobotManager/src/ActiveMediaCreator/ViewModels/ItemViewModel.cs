@@ -163,6 +163,10 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                         Monitor.Exit(this._SelectionLock);
                     }
                 }
+                else
+                {
+                    Monitor.Exit(this._SelectionLock);
+                }
             }
         }
 
@@ -198,7 +202,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
 
                                 if (filter == null)
                                 {
-                                    children.ForEach(child => this.Children.Add(child));
+                                    Application.Current.Dispatcher.Invoke(new Action(() => children.ForEach(child => this.Children.Add(child))));
                                 }
                                 else
                                 {
@@ -208,6 +212,10 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                                             children.FindAll(filter).ForEach(child => this.Children.Add(child));
                                         }));
                                 }
+                            }
+                            catch (Exception ex)
+                            {
+                                System.Diagnostics.Trace.WriteLine(ex);
                             }
                             finally
                             {
