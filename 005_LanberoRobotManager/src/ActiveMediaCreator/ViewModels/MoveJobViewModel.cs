@@ -229,11 +229,12 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
         }
 
         /// <summary>
-        /// Only passes the request to the SCU. The resulting Canceled status arrives later through
-        /// MoveScuStatusChanged.
+        /// Marks the job as canceled and passes the request to the SCU. The resulting Canceled
+        /// status arrives later through MoveScuStatusChanged.
         /// </summary>
         public void Cancel()
         {
+            IsCanceled = true;
             MoveScu.Cancel();
         }
         #endregion // Public Methods
