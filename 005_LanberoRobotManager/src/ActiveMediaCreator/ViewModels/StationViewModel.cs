@@ -146,7 +146,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
 
             modalityToAdd = modalityToAdd.ToUpper();
 
-            List<String> modalities = this.AcceptedModalities.Split('/').ToList<String>();
+            List<String> modalities = (this.AcceptedModalities ?? String.Empty).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList<String>();
 
             if (!modalities.Any(m => m == modalityToAdd))
             {
@@ -181,7 +181,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
 
             modalityToAdd = modalityToAdd.ToUpper();
 
-            List<String> modalities = this.ExcludedModalities.Split('/').ToList<String>();
+            List<String> modalities = (this.ExcludedModalities ?? String.Empty).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).ToList<String>();
 
             if (!modalities.Any(m => m == modalityToAdd))
             {
