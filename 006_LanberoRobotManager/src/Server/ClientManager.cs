@@ -206,7 +206,7 @@ namespace Lanbero.RobotManager.Server
     public MediumType ResolvePort(int port)
     {
       MediumType result;
-      lock(PortMappings)
+      lock(Database.SyncRoot)
       {
         //return null if no port mapping exists.
         result = PortMappings.Where(p => p.Port == port).Select(p => p.MediumType).FirstOrDefault();
@@ -306,7 +306,7 @@ namespace Lanbero.RobotManager.Server
     public Client ResolveClientByRefPhysician(string refPhysician, out ClientSource clientSource)
     {
       Client result;
-      lock(Clients)
+      lock(Database.SyncRoot)
       {
         ReloadClients();
         var superClient = SuperClient;
