@@ -17,6 +17,11 @@ namespace Lanbero.RobotManager.Server.Code
             using (RobotManagerEntities robotManagerEntities = new RobotManagerEntities(RobotManagerServer.EntityConnectionString))
             {
                 Entities.Order order = robotManagerEntities.Orders.Include("SopInstances").Include("Mediums").Include("PasswordPrintoutLabel").Where(o => o.OrderId == orderId).FirstOrDefault();
+                if (order == null || order.PasswordPrintoutLabel == null)
+                {
+                    Logger.ErrorFormat("Could not find order or its PPL in db (order-id={0}).", orderId.ToString());
+                    return;
+                }
                 List<Medium> mediums = order.Mediums.ToList();
                 //using first medium in the list for reference, because its all the same anyways.
                 PrintCanvas(order.PasswordPrintoutLabel.LabelFilePath, mediums.FirstOrDefault());
@@ -46,7 +51,7 @@ namespace Lanbero.RobotManager.Server.Code
                         Entities.Client defaultclient = robotManagerEntities.Clients.Include("MediumPasswordPrintoutLabel").Where(c => c.IsSuperClient == true).FirstOrDefault();
 
                         //get back path of printoutlabel (the .label-file), check if exists
-                        if (System.IO.File.Exists(defaultclient.MediumPasswordPrintoutLabel.LabelFilePath))
+                        if (defaultclient != null && defaultclient.MediumPasswordPrintoutLabel != null && System.IO.File.Exists(defaultclient.MediumPasswordPrintoutLabel.LabelFilePath))
                         {
                             printoutlabelfilepath = defaultclient.MediumPasswordPrintoutLabel.LabelFilePath;
                         }
@@ -63,6 +68,11 @@ namespace Lanbero.RobotManager.Server.Code
                         Logger.DebugFormat("Did not find a single SOP-instance in order (order-id={0}), created a dummy SOP with necessary data.", orderId.ToString(), printoutlabelfilepath);
                     }
 
+                    if (string.IsNullOrEmpty(printoutlabelfilepath))
+                    {
+                        Logger.ErrorFormat("No PPL file found to print order (order-id={0}).", orderId.ToString());
+                        return;
+                    }
                     PrintCanvas(printoutlabelfilepath, order.Mediums.ToList().FirstOrDefault());
                 }
                 else
