@@ -142,8 +142,14 @@ namespace Lanbero.RobotManager.Server
         private void CloseFiles()
         {
             _TextFile.CloseFile();
-            _PDFFile.CloseFile();
-            _HTMLFile.CloseFile();
+            try
+            {
+                _PDFFile.CloseFile();
+            }
+            finally
+            {
+                _HTMLFile.CloseFile();
+            }
         }
 
     }
