@@ -26,7 +26,7 @@ namespace Lanbero.RobotManager.Server
         {
             if (dataSource == null)
             {
-                throw new ArgumentException("dataSource");
+                throw new ArgumentNullException("dataSource");
             }
 
             Database = dataSource;
@@ -164,7 +164,7 @@ namespace Lanbero.RobotManager.Server
             //
             foreach (RobotModelDescription modelDescription in robotDevice.Models)
             {
-                Device dbModelDescription = Devices.FirstOrDefault(d => d.Type.ToLower() == modelDescription.Model.ToLower());
+                Device dbModelDescription = Devices.FirstOrDefault(d => d.Brandtype.ToLower() == modelDescription.Brandtype.ToLower() && d.Type.ToLower() == modelDescription.Model.ToLower());
                 if (dbModelDescription != null)
                 {
                     Logger.DebugFormat("Updating '{1}' - '{0}'", modelDescription.Brandtype, modelDescription.Model);
@@ -188,6 +188,7 @@ namespace Lanbero.RobotManager.Server
                     dm.Image = modelDescription.Image;
                     dm.IsVisible = true;
 
+                    Database.AddToDevices(dm);
                     SynchronizeBinDescriptions(dm, modelDescription);
                 }
             }
