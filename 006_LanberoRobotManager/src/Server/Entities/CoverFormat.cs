@@ -28,8 +28,8 @@ namespace Lanbero.RobotManager.Server.Entities
                 LabelFilePath = labelFilePath,
                 Description = description,
                 CreatedDate = createdDate,
-                LastModifiedDate = lastModifiedDate,
-                FileExists = fileExists
+                FileExists = fileExists,
+                LastModifiedDate = lastModifiedDate
             };
         }
         #region Simple Properties
