@@ -31,9 +31,9 @@ namespace Lanbero.RobotManager.Server.Entities
                 Description = description,
                 Image = image,
                 IsSelected = isSelected,
-                LastModifiedDate = lastModifiedDate,
                 Brandtype = brandtype,
-                IsVisible = isVisible
+                IsVisible = isVisible,
+                LastModifiedDate = lastModifiedDate
             };
         }
 
