@@ -6,7 +6,7 @@ namespace Lanbero.RobotManager.Server.Entities
     {
         public static Exception BuildNullReference(string objectName)
         {
-            return new ArgumentNullException(string.Format("Added object '{0}' is null.", objectName));
+            return new ArgumentNullException(objectName, string.Format("Added object '{0}' is null.", objectName));
         }
 
         public static Exception BuildMemberNotSpecified(string memberName)
