@@ -221,7 +221,7 @@ namespace Lanbero.RobotManager.Server.Entities
 
         public override string ToString()
         {
-            return string.Format(Name);
+            return string.Format("{0}", Name);
         }
         #endregion
 
