@@ -681,7 +681,7 @@ namespace Lanbero.RobotManager.Server.Entities
 
         public override string ToString()
         {
-            return string.Format("{0} {1}", MediumType.Name, (GetNameOfFirstPatient()));
+            return string.Format("{0} {1}", MediumType == null ? string.Empty : MediumType.Name, (GetNameOfFirstPatient()));
         }
 
         public string GetNameOfFirstPatient()
