@@ -445,7 +445,7 @@ namespace Lanbero.RobotManager.Server.Entities
                     coverFormat.LabelFilePath = filePath;
                     coverFormat.Description = Path.GetFileName(filePath);
 
-                    this.AddToCoverFormats(coverFormat);
+                    entities.AddToCoverFormats(coverFormat);
                 }
 
                 entities.CoverFormats.ToList().ForEach(l => { l.FileExists = File.Exists(l.LabelFilePath); });
@@ -488,7 +488,7 @@ namespace Lanbero.RobotManager.Server.Entities
                 // If a file doesn't exist, we should try to delete it.
 
                 var formatsWithFilesThatDoNotExist = 
-                    CoverFormats.
+                    entities.CoverFormats.
                         Where(l => !l.FileExists).
                         Where(l => !l.Orders.Any()).
                         Where(l => !l.Clients.Any()).
@@ -503,7 +503,7 @@ namespace Lanbero.RobotManager.Server.Entities
 
                 foreach (var format in formatsWithFilesThatDoNotExist)
                 {
-                    DeleteObject(format);
+                    entities.DeleteObject(format);
                 }
 
                 entities.SaveChanges();
@@ -530,7 +530,7 @@ namespace Lanbero.RobotManager.Server.Entities
                     passwordPrintoutLabel.LabelFilePath = filePath;
                     passwordPrintoutLabel.Description = Path.GetFileName(filePath);
 
-                    this.AddToPasswordPrintoutLabels(passwordPrintoutLabel);
+                    entities.AddToPasswordPrintoutLabels(passwordPrintoutLabel);
                 }
 
                 entities.PasswordPrintoutLabels.ToList().ForEach(l => { l.FileExists = File.Exists(l.LabelFilePath); });
@@ -573,7 +573,7 @@ namespace Lanbero.RobotManager.Server.Entities
                 // If a file doesn't exist, we should try to delete it.
 
                 var formatsWithFilesThatDoNotExist =
-                    PasswordPrintoutLabels.
+                    entities.PasswordPrintoutLabels.
                         Where(l => !l.FileExists).
                         Where(l => !l.Orders.Any()).
                         Where(l => !l.Clients.Any()).
@@ -588,7 +588,7 @@ namespace Lanbero.RobotManager.Server.Entities
 
                 foreach (var format in formatsWithFilesThatDoNotExist)
                 {
-                    DeleteObject(format);
+                    entities.DeleteObject(format);
                 }
 
                 entities.SaveChanges();
@@ -607,7 +607,7 @@ namespace Lanbero.RobotManager.Server.Entities
                 }
                 catch (Exception ex)
                 {
-                    Logger.ErrorFormat("Error while updating CoverFormats.", ex);
+                    Logger.Error("Error while updating CoverFormats.", ex);
                 }
 
                 return CoverFormats.Where(c => c.FileExists);
@@ -626,7 +626,7 @@ namespace Lanbero.RobotManager.Server.Entities
                 }
                 catch (Exception ex)
                 {
-                    Logger.ErrorFormat("Error while updating PasswordPrintoutLabels.", ex);
+                    Logger.Error("Error while updating PasswordPrintoutLabels.", ex);
                 }
 
                 return PasswordPrintoutLabels.Where(c => c.FileExists);
