@@ -63,8 +63,9 @@ namespace Lanbero.RobotManager.Server
 
                     OnNewData(Client, MediumType, sopInstance, null);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    System.Diagnostics.Trace.TraceError("Could not process file {0}: {1}", filepath, ex);
                 }
             }
         }
