@@ -18,16 +18,27 @@ namespace System.Printing
         Local = 64,
     }
 
-    public class PrintSystemObject
+    public class PrintSystemObject : IDisposable
     {
         public string Name { get; protected set; }
+
+        public void Dispose()
+        {
+        }
     }
 
     public class PrintQueue : PrintSystemObject
     {
     }
 
-    public class PrintQueueCollection : IEnumerable<PrintQueue>
+    public class PrintSystemObjects : IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+
+    public class PrintQueueCollection : PrintSystemObjects, IEnumerable<PrintQueue>
     {
         private readonly List<PrintQueue> queues = new List<PrintQueue>();
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Printing;
 using Lanbero.RobotManager.Server.Entities;
@@ -14,13 +15,13 @@ namespace Lanbero.RobotManager.Server
         {
             Logger.DebugFormat("Refreshing printer list for password-printouts...");
 
-            var printServer = new PrintServer();
-
+            using (var printServer = new PrintServer())
             lock (database.SyncRoot)
             {
                 // 1. Check if printer was added(for password - printouts) to system which is not in database.
                 Logger.DebugFormat("Looking for new printers found in system.");
                 var passwordPrintersInDatabase = database.PasswordPrinter.ToList();
+                var addedPrinters = new List<PasswordPrinter>();
 
                 var printQueues = printServer.GetPrintQueues(new[]
                     {
@@ -31,13 +32,15 @@ namespace Lanbero.RobotManager.Server
                 {
                     if (passwordPrintersInDatabase.Any(p => p.Name == queue.Name) == false)
                     {
-                        database.AddToPasswordPrinter(new PasswordPrinter
+                        var newPrinter = new PasswordPrinter
                         {
                             Name = queue.Name,
                             IsSelected = false,
                             CreatedDate = DateTime.Now,
                             LastModifiedDate = DateTime.Now
-                        });
+                        };
+                        database.AddToPasswordPrinter(newPrinter);
+                        addedPrinters.Add(newPrinter);
                         Logger.DebugFormat("Printer '{0}' added to the local printer list.", queue.Name);
                     }
                 }
@@ -55,7 +58,8 @@ namespace Lanbero.RobotManager.Server
 
                 // 3. Is a printer selected? If not choose one. Also check that only one printer shows as selected.
                 Logger.Debug("Checking the selection status of local printer list.");
-                passwordPrintersInDatabase = database.PasswordPrinter.ToList();
+                passwordPrintersInDatabase = passwordPrintersInDatabase.Except(printersStillInSystemButIgnored).Concat(addedPrinters).ToList();
+                printQueues.Dispose();
                 var selectedPrinters = (from p in passwordPrintersInDatabase
                                         where p.IsSelected
                                         select p).ToList();
