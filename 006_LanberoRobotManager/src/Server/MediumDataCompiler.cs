@@ -134,6 +134,8 @@ namespace Lanbero.RobotManager.Server
                             medium.SopInstances.Add(sop);
                             remainingSizeInBytes -= sop.SizeOnDisk.Value;
                         }
+                        else if (medium.SopInstances.Count == 0)
+                            throw new InvalidOperationException(string.Format("SopInstance of Serie '{0}' is exceeding medium capacity.", serieDescription));
                         else
                             break; // - no more space left on current medium -> create next
                     }
