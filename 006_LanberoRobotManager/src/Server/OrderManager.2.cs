@@ -57,7 +57,7 @@ namespace Lanbero.RobotManager.Server
                 //load all sopinstances without order which are stored in backup directory
                 var restoreSops = from sop in Database.SopInstances.Include("Order")
                                   where sop.IsArchiveData == true
-                                  && sop.Order.StateOrd != (int)OrderState.SuccessfullyCompleted
+                                  && (sop.Order == null || sop.Order.StateOrd != (int)OrderState.SuccessfullyCompleted)
 
                                   orderby sop.SopInstanceId
                                   select sop;
@@ -223,7 +223,7 @@ namespace Lanbero.RobotManager.Server
                                     UpdateSopStorageLocation(sop);
                                 }
                                 Database.SaveChanges();
-                                double fillLevel = 100 - (bytesLeft * 100) / (mediumLimit);
+                                double fillLevel = 100 - (bytesLeft * 100.0) / (mediumLimit);
                                 Logger.DebugFormat(String.Format("-> Serie partially accepted to BackupMedium"));
                                 Logger.DebugFormat("   Patient: '{0}'/'{1}'", serie.First().PatientName, serie.First().PatientId);
                                 Logger.DebugFormat("   SeriesDescription/Date: '{0}' {1}", serie.First().SeriesDescription, serie.First().SeriesDate.HasValue ? serie.First().SeriesDate.Value.ToShortDateString() : "unknown");
@@ -246,7 +246,7 @@ namespace Lanbero.RobotManager.Server
                                 }
                                 backupMedOrder.UpdatePatientNameContentDescription();
                                 Database.SaveChanges();
-                                double fillLevel = 100 - (bytesLeft * 100) / (mediumLimit);
+                                double fillLevel = 100 - (bytesLeft * 100.0) / (mediumLimit);
                                 Logger.DebugFormat(String.Format("-> Serie accepted to BackupMedium"));
                                 Logger.DebugFormat("   Patient: '{0}'/'{1}'", serie.First().PatientName, serie.First().PatientId);
                                 Logger.DebugFormat("   SeriesDescription/Date: '{0}' {1}", serie.First().SeriesDescription, serie.First().SeriesDate.HasValue ? serie.First().SeriesDate.Value.ToShortDateString() : "unknown");
@@ -261,7 +261,7 @@ namespace Lanbero.RobotManager.Server
 #endregion
 
 
-                            double filledPercentage = 100 - (bytesLeft * 100) / mediumLimit;
+                            double filledPercentage = 100 - (bytesLeft * 100.0) / mediumLimit;
                             if (filledPercentage >= backupMedOrder.Client.BackupMinFillLevel)
                             {
                                 lock (Database.SyncRoot)
