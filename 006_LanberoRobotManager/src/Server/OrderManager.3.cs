@@ -435,7 +435,7 @@ namespace Lanbero.RobotManager.Server
                 try
                 {
                     var directory = Properties.Settings.Default.IncomingDataStorageLocation;
-                    directory.Trim();
+                    directory = directory.Trim();
                     if (string.IsNullOrEmpty(directory))
                     {
                         throw new ArgumentNullException("IncomingDataStorageLocation is not defined.");
@@ -453,7 +453,7 @@ namespace Lanbero.RobotManager.Server
                 try
                 {
                     string mediaImageDir = Properties.Settings.Default.TempMediaStorageLocation;
-                    mediaImageDir.Trim();
+                    mediaImageDir = mediaImageDir.Trim();
                     if (string.IsNullOrEmpty(mediaImageDir))
                     {
                         throw new ArgumentNullException("TempMediaStorageLocation is not defined.");
@@ -511,21 +511,22 @@ namespace Lanbero.RobotManager.Server
 
             lock (Database.SyncRoot)
             {
-                Database.SopInstances.AddObject(sopInstance);
                 if (sopInstance.Client == null)
                 {
                     if (order.Client == null)
                     {
                         throw new InvalidOperationException("No Client is assigned for Order.");
                     }
+                    Database.SopInstances.AddObject(sopInstance);
                     sopInstance.Client = order.Client;
                 }
                 else
                 {
                     if (ReferenceEquals(sopInstance.Client, order.Client) == false)
                     {
-                        throw new Exception(string.Format("Client of SopInstance: {0} differs from Client of Order {1}", sopInstance.Client.Name, order.Client.Name));
+                        throw new Exception(string.Format("Client of SopInstance: {0} differs from Client of Order {1}", sopInstance.Client.Name, order.Client == null ? null : order.Client.Name));
                     }
+                    Database.SopInstances.AddObject(sopInstance);
                 }
                 order.SopInstances.Add(sopInstance);
                 order.LastDataReceivedAt = DateTime.Now;
@@ -539,7 +540,7 @@ namespace Lanbero.RobotManager.Server
                 {
                     Logger.ErrorFormat("Failed to update medium content description. Message was: {0}", ex.Message);
                     // try again in known way
-                    if (string.IsNullOrEmpty(order.PatientName))
+                    if (!string.IsNullOrEmpty(order.PatientName))
                     {
                         order.PatientName = order.PatientName.Format();
                     }
