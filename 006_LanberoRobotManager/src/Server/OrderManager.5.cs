@@ -336,7 +336,10 @@ namespace Lanbero.RobotManager.Server
                         int letterCountNumber = 8;
                         if (letterCount != null)
                         {
-                           int.TryParse(letterCount.Value, out letterCountNumber);
+                           if (!int.TryParse(letterCount.Value, out letterCountNumber))
+                           {
+                              letterCountNumber = 8;
+                           }
                         }
 
                         string password = Encryption.GetValidPassword(letterCountNumber);
