@@ -371,10 +371,10 @@ namespace Lanbero.RobotManager.Server {
 						detailInfos.AppendLine("Parameters defined for AE:");
 						detailInfos.AppendFormat("Timeout:'{0}' seconds'\r\n", aeTitle.CollectionMediumTimeoutSecs);
 
-						if (aeTitle.PatientMediumCover == null)
-							throw new ArgumentNullException("aeTitle.PatientMediumCover");
-						if (aeTitle.PatientMediumPasswordPrintoutLabel == null)
-							throw new ArgumentNullException("aeTitle.PatientMediumPasswordPrintoutLabel");
+						if (aeTitle.CollectionMediumCover == null)
+							throw new ArgumentNullException("aeTitle.CollectionMediumCover");
+						if (aeTitle.CollectionMediumPasswordPrintoutLabel == null)
+							throw new ArgumentNullException("aeTitle.CollectionMediumPasswordPrintoutLabel");
 
 						collectionMediumOrder.TimeoutInSecs = aeTitle.CollectionMediumTimeoutSecs;
 						collectionMediumOrder.MediaSizeType = aeTitle.CollectionMediumSizeType;
