@@ -27,7 +27,7 @@ namespace Lanbero.RobotManager.Server
             long maxValue = (long)Math.Pow(1024, Suffix.Length - 1);
             for (i = 0; i < Suffix.Length; i++)
             {
-                if (bytes > maxValue)
+                if (bytes >= maxValue)
                 {
                     return string.Format("{0:##.##} {1}", decimal.Divide(bytes, maxValue), Suffix[i]);
                 }
@@ -44,7 +44,7 @@ namespace Lanbero.RobotManager.Server
             ulong maxValue = (ulong)Math.Pow(1024, Suffix.Length - 1);
             for (i = 0; i < Suffix.Length; i++)
             {
-                if (bytes > maxValue)
+                if (bytes >= maxValue)
                 {
                     return string.Format("{0:##.##} {1}", decimal.Divide(bytes, maxValue), Suffix[i]);
                 }
