@@ -493,7 +493,9 @@ namespace Lanbero.RobotManager.Server
                 var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\TORVOLIN\\RobotManager 3", false);
                 if (key != null)
                 {
-                    return (string)key.GetValue("MainDir");
+                    var mainDir = key.GetValue("MainDir") as string;
+                    if (!string.IsNullOrEmpty(mainDir))
+                        return mainDir;
                 }
 
                 Logger.ErrorFormat(
@@ -824,6 +826,7 @@ namespace Lanbero.RobotManager.Server
                         catch (Exception)
                         {
                             Logger.Error("Specified LongDateFormat '{0}' is invalid - default will be used.");
+                            Properties.Settings.Default["LongDateFormat"] = System.Globalization.DateTimeFormatInfo.CurrentInfo.LongDatePattern;
                         }
                     }
                     finally
@@ -841,6 +844,7 @@ namespace Lanbero.RobotManager.Server
                         catch (Exception)
                         {
                             Logger.Error("Specified ShortTimeFormat '{0}' is invalid - default will be used.");
+                            Properties.Settings.Default["ShortTimeFormat"] = System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortTimePattern;
                         }
                     }
                     finally
@@ -858,6 +862,7 @@ namespace Lanbero.RobotManager.Server
                         catch (Exception)
                         {
                             Logger.Error("Specified LongTimeFormat '{0}' is invalid - default will be used.");
+                            Properties.Settings.Default["LongTimeFormat"] = System.Globalization.DateTimeFormatInfo.CurrentInfo.LongTimePattern;
                         }
                     }
                     finally
@@ -892,7 +897,7 @@ namespace Lanbero.RobotManager.Server
                                   }
                                   catch (Exception e)
                                   {
-                                      Logger.ErrorFormat("Error while removing spaces from PasswordPrintoutLabels.", e);
+                                      Logger.Error("Error while removing spaces from PasswordPrintoutLabels.", e);
                                   }
                                   Database.GetUpdatedPasswordPrintoutLabels();
                               });
@@ -914,7 +919,7 @@ namespace Lanbero.RobotManager.Server
                         var hotfolder = Database.Values.FirstOrDefault(v => v.Name.ToLower().Contains("hotfolder"));
                         RobotDeviceFactory.Hotfolder = hotfolder != null ? hotfolder.Value : string.Empty;
 
-                        var host = Database.Values.FirstOrDefault(v => v.Name.ToLower().Contains("robotdevicehost"));
+                        var host = Database.Values.FirstOrDefault(v => v.Name.ToLower().Contains("robotdevicehost") && !v.Name.ToLower().Contains("robotdevicehostport"));
                         RobotDeviceFactory.Host = host != null ? host.Value : string.Empty;
 
                         var p = Database.Values.FirstOrDefault(v => v.Name.ToLower().Contains("robotdevicehostport"));
