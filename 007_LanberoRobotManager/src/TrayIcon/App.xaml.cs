@@ -121,7 +121,11 @@ namespace Lanbero.RobotManager.TrayIcon
         var registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\TORVOLIN\RobotManager 3", false);
         if (registryKey != null)
         {
-          return (string)registryKey.GetValue("MainDir");
+          var mainDir = (string)registryKey.GetValue("MainDir");
+          if (mainDir != null)
+          {
+            return mainDir;
+          }
         }
 
         var error = string.Format("Failed to read 'MainDir' value from registry: Value 'MainDir' not found.");
@@ -179,7 +183,8 @@ namespace Lanbero.RobotManager.TrayIcon
     }
 
     /// <summary>
-    /// Builds the log path from the drive root of MainDir plus a common data folder chosen by OS.
+    /// Builds the log path from a common data folder chosen by OS (on Windows 7 under the drive
+    /// root of MainDir).
     /// Only Windows 7, Vista and XP are mapped. For any other value rootDataDir stays empty, so the
     /// path is the relative "Logs\..." and is resolved against the current directory. Example:
     /// MainDir on drive C: under Windows 7 gives C:\ProgramData\&lt;product folder&gt;\Logs\&lt;log
@@ -196,7 +201,7 @@ namespace Lanbero.RobotManager.TrayIcon
 
       if (OSDetection.OSVersion == OSVersionEnum.WinVista || OSDetection.OSVersion == OSVersionEnum.WinXP)
       {
-          rootDataDir = Path.Combine(Path.GetPathRoot(MainDir), @"Users\AllUsers\Norretec Robot Manager 3");
+          rootDataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Norretec Robot Manager 3");
       }
 
       var filename = Path.Combine(rootDataDir, "Logs", "Lanbero.RobotManager.Server.log");
@@ -383,27 +388,27 @@ namespace Lanbero.RobotManager.TrayIcon
         ServiceViewModel = new RobotManagerServiceViewModel(new Uri("http://127.0.0.1:3333/RobotManager/"));
         // Sets the poll period that is used once StartUpdateLoop runs.
         ServiceViewModel.UpdateIntervalInMs = 1000;
+
+        // Polling starts on a pool thread after a 2-second delay. The explicit IsConnected call then
+        // forces the tooltip, balloon and icon to match the initial state, even if the view model
+        // raises no change.
+        ThreadPool.QueueUserWorkItem(delegate
+        {
+          Thread.Sleep(2000);
+
+          ServiceViewModel.StartUpdateLoop();
+          ServiceViewModelPropertyChanged(this, new PropertyChangedEventArgs("IsConnected"));
+        });
+
+        // Subscribed here on the UI thread, while the worker is still in its 2-second wait before it
+        // starts polling.
+        ServiceViewModel.PropertyChanged += ServiceViewModelPropertyChanged;
       }
       catch (Exception ex)
       {
         var error = string.Format("Failed to create Connection to Robot Manager server on 'http://127.0.0.1:3333/RobotManager/' - {0}", ex.Message);
         NotifyIcon.ShowBalloonTip(1000, "Robot Manager 3", error, ToolTipIcon.Info);
       }
-
-      // Polling starts on a pool thread after a 2-second delay. The explicit IsConnected call then
-      // forces the tooltip, balloon and icon to match the initial state, even if the view model
-      // raises no change.
-      ThreadPool.QueueUserWorkItem(delegate
-      {
-        Thread.Sleep(2000);
-
-        ServiceViewModel.StartUpdateLoop();
-        ServiceViewModelPropertyChanged(this, new PropertyChangedEventArgs("IsConnected"));
-      });
-
-      // Subscribed here on the UI thread, while the worker is still in its 2-second wait before it
-      // starts polling.
-      ServiceViewModel.PropertyChanged += ServiceViewModelPropertyChanged;
     }
 
     /// <summary>
