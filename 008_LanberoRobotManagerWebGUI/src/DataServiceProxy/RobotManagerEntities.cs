@@ -123,7 +123,10 @@ namespace Lanbero.RobotManager.WebGUI.DataServiceProxy
                 if (result == null)
                     AddToValues(new DataServiceProxy.Values { Name = name, Value = value });
                 else if (result.Value != value)
+                {
                     result.Value = value;
+                    UpdateObject(result);
+                }
                 RobotManagerClient.SetConnectionStatus(null);
             }
             catch (Exception exc)
