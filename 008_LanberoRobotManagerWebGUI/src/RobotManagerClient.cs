@@ -127,11 +127,12 @@ namespace Lanbero.RobotManager.WebGUI
                 if (value != _ClientState)
                 {
                     // A state may not go back, and it may not move more than one enum value
-                    // forward. The Changing handlers run while CurrentState still holds the old
-                    // value, and the Changed handlers run after it is updated.
+                    // forward, except into Shuttingdown. The Changing handlers run while
+                    // CurrentState still holds the old value, and the Changed handlers run after it
+                    // is updated.
                     if (value < _ClientState)
                         throw new InvalidOperationException(String.Format("Cannot change back to state {0}", value));
-                    else if (value > (_ClientState + 1))
+                    else if (value > (_ClientState + 1) && value != ClientState.Shuttingdown)
                         throw new InvalidOperationException(String.Format("Cannot change state from {0} to {1}", CurrentState, value));
 
                     OnCurrentStateChanging(value);
