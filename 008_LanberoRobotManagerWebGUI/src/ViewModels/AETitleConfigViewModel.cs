@@ -164,7 +164,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         public void AddNewAETitle()
         {
             // Reads the already loaded client list; with no clients loaded this is null and the
-            // AETitles.Add call further down throws.
+            // new title starts without a client.
             var defaultClient = Clients.FirstOrDefault();
             var defaultSizeType = RemoteDatabase.MediaSizeTypes.FirstOrDefault();
             var defaultCoverFormat = RemoteDatabase.CoverFormats.FirstOrDefault();
@@ -181,11 +181,11 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                        PatientMediumPasswordPrintoutLabel = defaultPasswordPrintoutLabel,
                        CollectionMediumPasswordPrintoutLabel = defaultPasswordPrintoutLabel
                    };
-            // The new entity is not added to AETitleModels, so the wrapper is added by hand below
-            // instead of through AETitleModelsCollectionChanged.
-            defaultClient.AETitles.Add(newModel);
+            // The wrapper is added by hand before the entity joins AETitleModels, so
+            // AETitleModelsCollectionChanged finds it and does not add a second one.
             var newViewModel = new AETitleViewModel(newModel);
             AETitleViewModels.Add(newViewModel);
+            AETitleModels.Add(newModel);
             // Moving the current item raises CurrentChanging, which clears IsEditing on the
             // previously selected title.
             AETitles.MoveCurrentTo(newViewModel);
