@@ -47,6 +47,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             // only on client-mode changes.
             EnvironmentViewModel = EnvironmentViewModel.GetInstance();
             EnvironmentViewModel.PropertyChanged += new PropertyChangedEventHandler(EnvironmentPropertyChanged);
+            EnvironmentPropertyChanged(this, null);
 
             FillLevels = new BackupMediumFillLevels();
 
