@@ -18,6 +18,7 @@ using System.Windows.Media.Imaging;
 using Lanbero.RobotManager.WebGUI.Code;
 using System.ComponentModel;
 using System.Windows;
+using System.Runtime.InteropServices;
 
 namespace Lanbero.RobotManager.WebGUI.ViewModels
 {
@@ -30,6 +31,9 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
     /// </summary>
     public class ConfigViewModel : ViewModelBase
     {
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Throws before creating anything when dataServiceUri is null; robotDeviceStatusViewModel
@@ -211,8 +215,15 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                 if (bitmap != null)
                 {
                     IntPtr hBitmap = bitmap.GetHbitmap();
-                    BitmapSource result = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    return result;
+                    try
+                    {
+                        BitmapSource result = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        return result;
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
                 }
                 return null;
             };
