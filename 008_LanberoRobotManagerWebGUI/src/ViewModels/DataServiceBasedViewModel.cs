@@ -212,7 +212,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                 FillQueryBatch(queryBatch);
                 if (queryBatch.Count > 0)
                 {
-                    RemoteDatabase.MergeOption = MergeOption.OverwriteChanges;
+                    RemoteDatabase.MergeOption = MergeOption.PreserveChanges;
                     RemoteDatabase.BeginExecuteBatch(BatchQueryComplete, null, queryBatch.ToArray());
                 }
                 else
