@@ -119,9 +119,16 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                         CommandManager.InvalidateRequerySuggested();
                     });
             }
-            catch
+            catch (Exception ex)
             {
-                // do nothing
+                Logger.Error("Resetting the server database failed.", ex);
+
+                RobotManagerApp.InvokeOnUIThread(
+                    delegate
+                    {
+                        MessageBox.Show("Resetting the server database failed: " + ex.Message);
+                        CommandManager.InvalidateRequerySuggested();
+                    });
             }
         }
         #endregion
