@@ -38,6 +38,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         /// </summary>
         public OrderViewModel()
         {
+            Steps = new ObservableCollection<OrderStepViewModel>();
             AddOrderSteps();
             GetStepsDisplayNames();
         }
@@ -224,7 +225,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         /// Labels the creation date by the difference in calendar days between today and the
         /// creation date, ignoring the time of day. Created at 23:59 yesterday and viewed at 00:01
         /// today gives 1, so "yesterday". Negative differences mean a creation date after today.
-        /// Any difference without a case falls back to the short date of the current culture.
+        /// Other earlier days of the current or previous calendar week of the current culture are
+        /// labelled as this week or last week; any other date falls back to the short date.
         /// </summary>
         private string GetCreationDateText()
         {
@@ -241,11 +243,16 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                     return Globalization.GetLocalizedString("OrderViewCreationToday");
                 case 1:
                     return Globalization.GetLocalizedString("OrderViewCreationYesterday");
-                case -6:
-                    return Globalization.GetLocalizedString("OrderViewCreationThisWeek");
-                case -10:
-                    return Globalization.GetLocalizedString("OrderViewCreationLastWeek");
                 default:
+                    var startOfWeek = DateTime.Now.Date.AddDays(-(((int)DateTime.Now.DayOfWeek - (int)System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek + 7) % 7));
+                    if (Model.CreatedDate.Date >= startOfWeek && Model.CreatedDate.Date < DateTime.Now.Date)
+                    {
+                        return Globalization.GetLocalizedString("OrderViewCreationThisWeek");
+                    }
+                    if (Model.CreatedDate.Date >= startOfWeek.AddDays(-7) && Model.CreatedDate.Date < startOfWeek)
+                    {
+                        return Globalization.GetLocalizedString("OrderViewCreationLastWeek");
+                    }
                     return Model.CreatedDate.ToShortDateString();
             }
         }
@@ -305,7 +312,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
                         // With no receive time yet, the count is 0, which shows the plain
                         // receiving text.
-                        var secondsRunning = Model.LastDataReceivedAt.HasValue ? (DateTime.Now - Model.LastDataReceivedAt.Value).Seconds : 0;
+                        var secondsRunning = Model.LastDataReceivedAt.HasValue ? (int)(DateTime.Now - Model.LastDataReceivedAt.Value).TotalSeconds : 0;
                         // For the first moments after data arrives, while the count is at most 1,
                         // the plain receiving text is shown; after that the remaining timeout is
                         // counted down.
