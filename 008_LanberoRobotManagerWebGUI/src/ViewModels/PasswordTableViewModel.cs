@@ -78,7 +78,10 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
             // exception inside this callback.
             RemoteDatabase.EndExecute<Boolean>(result);
         }
-        catch (Exception) {}
+        catch (Exception ex)
+        {
+            Logger.Error("Password printout request failed.", ex);
+        }
     }
   }
 }
