@@ -119,6 +119,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
         if (CurrentDevice == null || device.DeviceId != CurrentDevice.DeviceId)
         {
           ForceLoadDeviceDetails = true;
+          SelectedDeviceType = null;
+          SelectedDeviceImage = null;
         }
         CurrentDevice = device;
         if (device.Type != null)
