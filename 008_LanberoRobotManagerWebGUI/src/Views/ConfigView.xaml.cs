@@ -74,6 +74,8 @@ namespace Lanbero.RobotManager.WebGUI.Views
             // hidden until a correct password is entered.
             PasswordPopup.StaysOpen = true;
 
+            ViewModel.Categories.CurrentChanging -= SelectedCategoryChanging;
+            ViewModel.Categories.CurrentChanged -= SelectedCategoryChanged;
             ViewModel.Categories.CurrentChanging += SelectedCategoryChanging;
             ViewModel.Categories.CurrentChanged += SelectedCategoryChanged;
         }
@@ -84,7 +86,10 @@ namespace Lanbero.RobotManager.WebGUI.Views
             DataServiceBasedViewModel<RobotManagerEntities> viewModel = categoryItem.ViewModel as DataServiceBasedViewModel<RobotManagerEntities>;
             // Reloads the category just selected, so it shows current data rather than what it
             // held when last viewed.
-            viewModel.Refresh();
+            if (viewModel != null)
+            {
+                viewModel.Refresh();
+            }
         }
 
         private void SelectedCategoryChanging(object sender, CurrentChangingEventArgs e)
