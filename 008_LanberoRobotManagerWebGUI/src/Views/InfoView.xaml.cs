@@ -31,7 +31,7 @@ namespace Lanbero.RobotManager.WebGUI.Views {
       String arguments = String.Format("\"{0}\"", executeFileName);
       // If the file is missing, the click does nothing and shows no message.
       if (File.Exists(executeFileName)) {
-        Process.Start(arguments);
+        using (Process.Start(arguments)) { }
       }
     }
   }
