@@ -39,6 +39,9 @@ namespace Lanbero.RobotManager.WebGUI.Views
         {
             // Contexts that are not an OrderViewModel, and view models whose Model is null, are
             // ignored.
+            var oldViewModel = e.OldValue as OrderViewModel;
+            if (oldViewModel != null && oldViewModel.Model != null)
+                oldViewModel.Model.PropertyChanged -= OrderPropertyChanged;
             var viewModel = e.NewValue as OrderViewModel;
             if (viewModel != null)
                 if (viewModel.Model != null)
