@@ -47,6 +47,12 @@ namespace Lanbero.RobotManager.WebGUI.Views
         /// </summary>
         private void NewDataContext(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // stop listening to the previously bound order
+            if (Order != null)
+            {
+                Order.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OrderPropertyChanged);
+            }
+
             // save all parameters
             OrderStepViewModel = e.NewValue as OrderStepViewModel;
             OrderViewModel = OrderStepViewModel.Order;
