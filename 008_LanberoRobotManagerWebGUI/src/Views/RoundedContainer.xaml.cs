@@ -65,7 +65,7 @@ namespace Lanbero.RobotManager.WebGUI.Views
 		}
 		public static readonly DependencyProperty CaptionBrushProperty = DependencyProperty.Register("CaptionBrush",
 			typeof(Brush), typeof(RoundedContainer),
-		   new UIPropertyMetadata(new SolidColorBrush(new Color { R = 101, G = 157, B = 199 })));
+		   new UIPropertyMetadata(new SolidColorBrush(new Color { A = 255, R = 101, G = 157, B = 199 })));
 
 		public CornerRadius CornerRadius
 		{
