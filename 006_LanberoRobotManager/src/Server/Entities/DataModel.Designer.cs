@@ -617,8 +617,8 @@ namespace Lanbero.RobotManager.Server.Entities {
             password.ThePassword = thePassword;
             password.OrderID = orderID;
             password.CreatedDate = createdDate;
-            password.LastModifiedDate = lastModifiedDate;
             password.OrderIdentifier = orderIdentifier;
+            password.LastModifiedDate = lastModifiedDate;
             return password;
         }
 
@@ -1107,10 +1107,10 @@ namespace Lanbero.RobotManager.Server.Entities {
             PasswordPrintoutLabel passwordPrintoutLabel = new PasswordPrintoutLabel();
             passwordPrintoutLabel.PasswordPrintoutLabelId = passwordPrintoutLabelId;
             passwordPrintoutLabel.CreatedDate = createdDate;
-            passwordPrintoutLabel.LastModifiedDate = lastModifiedDate;
             passwordPrintoutLabel.LabelFilePath = labelFilePath;
             passwordPrintoutLabel.Description = description;
             passwordPrintoutLabel.FileExists = fileExists;
+            passwordPrintoutLabel.LastModifiedDate = lastModifiedDate;
             return passwordPrintoutLabel;
         }
 

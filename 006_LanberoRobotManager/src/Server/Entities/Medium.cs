@@ -35,8 +35,8 @@ namespace Lanbero.RobotManager.Server.Entities
             medium.VolumeId = volumeId;
             medium.StateOrd = stateOrd;
             medium.CreatedDate = createdDate;
-            medium.LastModifiedDate = lastModifiedDate;
             medium.Progress = progress;
+            medium.LastModifiedDate = lastModifiedDate;
             return medium;
         }
 
