@@ -5,6 +5,7 @@
  */
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Lanbero.RobotManager.Server.Entities;
 using Xunit;
 
@@ -77,6 +78,10 @@ namespace Lanbero.RobotManager.Server.Tests
         public void CollectionPort_GathersTheImagesOfSeveralPatientsInOneOrder()
         {
             ServerFixture.AddAETitle("COLL", 10, false);
+            // It sends to the collection port only, so it needs no patient medium label.
+            using (var connection = ServerFixture.OpenDatabase())
+                ServerFixture.Execute(connection, "UPDATE `AETitles` SET `PatientMediumCoverId` = NULL, `LastModifiedDate` = NOW(6) WHERE `AETitleText` = 'COLL'");
+            Thread.Sleep(1100);
             string folder = Path.Combine(server.Images, "coll");
             int stored = Dicom.Send(ServerFixture.CollectionPort, "COLL",
                 Dicom.Image(folder, "COLL^ANNA", "C1", "1.8.1", "1.8.1.1", "1.8.1.1.1"),
