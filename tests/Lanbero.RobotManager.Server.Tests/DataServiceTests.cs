@@ -89,5 +89,18 @@ namespace Lanbero.RobotManager.Server.Tests
             Assert.Equal(100, medium.Progress);
             Assert.False(Directory.Exists(order.ReceivedDataDirectory));
         }
+
+        [Fact]
+        public void UpdatedCoverFormats_RecordANewLabelFileOfTheTemplateFolder()
+        {
+            RobotManagerEntities database = RobotManagerServer.Database;
+            string folder = database.GetValue("LabelTemplateFolder", "");
+            Directory.CreateDirectory(folder);
+            File.Copy(RobotManagerServer.DefaultDiscLabelPath, Path.Combine(folder, "Added Label.lb4"), true);
+
+            lock (database.SyncRoot)
+                Assert.Contains(database.GetUpdatedCoverFormats().ToList(), c => c.LabelFilePath.EndsWith("Added Label.lb4"));
+            Assert.True(ServerFixture.Query(db => db.CoverFormats.Any(c => c.LabelFilePath.EndsWith("Added Label.lb4"))));
+        }
     }
 }
