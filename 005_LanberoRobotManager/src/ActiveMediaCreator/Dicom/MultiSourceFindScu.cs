@@ -549,7 +549,6 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.Dicom
                 }
                 finally
                 {
-                    stopPolling();
                     pollingStopped.Close();
 
                     if (findScu.ResultStatus != DicomState.Success)
