@@ -67,6 +67,15 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
         }
 
         /// <summary>
+        /// Every change of the names list is reported for the list and for its CSV text.
+        /// </summary>
+        private void ReferringPhysicianNamesChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            OnPropertyChanged("ReferringPhysicianNames");
+            OnPropertyChanged("ReferringPhysicianNamesAsCSV");
+        }
+
+        /// <summary>
         /// Lowercases the code and builds a specific culture, so "EN" becomes "en" and then en-US.
         /// A null string throws here.
         /// </summary>
@@ -270,11 +279,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                 if (_ReferringPhysicianNames == null)
                 {
                     _ReferringPhysicianNames = new ObservableCollection<string>();
-                    _ReferringPhysicianNames.CollectionChanged += (sender, e) =>
-                    {
-                        OnPropertyChanged("ReferringPhysicianNames");
-                        OnPropertyChanged("ReferringPhysicianNamesAsCSV");
-                    };
+                    _ReferringPhysicianNames.CollectionChanged += ReferringPhysicianNamesChanged;
                 }
                 return _ReferringPhysicianNames;
             }
@@ -285,11 +290,7 @@ namespace Lanbero.RobotManager.ActiveMediaCreator.ViewModels
                     _ReferringPhysicianNames = value;
                     if (value != null)
                     {
-                        value.CollectionChanged += (sender, e) =>
-                        {
-                            OnPropertyChanged("ReferringPhysicianNames");
-                            OnPropertyChanged("ReferringPhysicianNamesAsCSV");
-                        };
+                        value.CollectionChanged += ReferringPhysicianNamesChanged;
                     }
                     OnPropertyChanged("ReferringPhysicianNames");
                     OnPropertyChanged("ReferringPhysicianNamesAsCSV");
