@@ -94,7 +94,7 @@ namespace Lanbero.RobotManager.Server.Tests
         public void UpdatedCoverFormats_RecordANewLabelFileOfTheTemplateFolder()
         {
             RobotManagerEntities database = RobotManagerServer.Database;
-            string folder = database.GetValue("LabelTemplateFolder", "");
+            string folder = ServerFixture.Query(db => db.GetValue("LabelTemplateFolder", ""));
             Directory.CreateDirectory(folder);
             File.Copy(RobotManagerServer.DefaultDiscLabelPath, Path.Combine(folder, "Added Label.lb4"), true);
 

@@ -29,11 +29,11 @@ namespace Lanbero.RobotManager.Server.Tests
             Assert.Equal(ServerState.StartedUp, RobotManagerServer.State);
 
             // The settings a first start makes, the super client, and the robot's models as devices.
-            Assert.Equal("8", RobotManagerServer.Database.GetValue("PasswordLetterCount", ""));
-            Assert.Equal(server.HotFolder + "/", RobotManagerServer.Database.GetValue("HotFolder", ""));
-            Assert.Single(RobotManagerServer.Database.Clients.Where(c => c.IsSuperClient));
+            Assert.Equal("8", ServerFixture.Query(db => db.GetValue("PasswordLetterCount", "")));
+            Assert.Equal(server.HotFolder + "/", ServerFixture.Query(db => db.GetValue("HotFolder", "")));
+            Assert.Equal(1, ServerFixture.Query(db => db.Clients.Count(c => c.IsSuperClient)));
             Assert.NotEmpty(RobotManagerServer.DeviceManager.Devices);
-            Assert.Equal(RobotManagerServer.DeviceManager.CurrentDevice.DeviceId.ToString(), RobotManagerServer.Database.GetValue("Device.CurrentDeviceId", ""));
+            Assert.Equal(RobotManagerServer.DeviceManager.CurrentDevice.DeviceId.ToString(), ServerFixture.Query(db => db.GetValue("Device.CurrentDeviceId", "")));
 
             // The medium types and their ports, and the receiver listening on them.
             Assert.Equal(new[] { 11112, 11113, 11114 }, new[] { RobotManagerServer.ClientManager.PatientMediumPort, RobotManagerServer.ClientManager.CollectionMediumPort, RobotManagerServer.ClientManager.BackupMediumPort });
