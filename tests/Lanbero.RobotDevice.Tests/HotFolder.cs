@@ -4,6 +4,10 @@ using System.IO;
 using System.Threading;
 using Xunit;
 
+// Mono 6.8 can crash the test host when test classes JIT and run side by side (seen once in CI,
+// in mono_metadata_decode_row); the tests of this assembly run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Lanbero.RobotDevice.Tests
 {
     /// <summary>A temporary hot folder with the status files that the burning software keeps.</summary>
