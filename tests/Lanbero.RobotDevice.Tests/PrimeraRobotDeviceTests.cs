@@ -72,6 +72,9 @@ namespace Lanbero.RobotDevice.Tests
                 // The one drive is busy with VOL1.
                 Assert.False(device.CanGetNewJob());
 
+                // A job the robot has ended moves to [CompletedJobs], where its record is still read.
+                hot.WriteStatus(0, "System OK");
+                File.AppendAllText(hot.File("Status/Robot0.txt"), "[CompletedJobs]\r\nJob0=VOL1\r\n[VOL1]\r\nCurrentStatus=Job failed\r\n");
                 File.Delete(hot.File("VOL1.INP"));
                 File.WriteAllText(hot.File("VOL1.ERR"), "");
                 HotFolder.Refresh(device);

@@ -155,14 +155,14 @@ namespace Lanbero.RobotDevice.Primera.SDK3_1 {
         }
 
         /// <summary>
-        /// Fills CompletedJobList from the same job-list entries that RefreshActiveJobs reads.
+        /// Fills CompletedJobList from the entries of the CompletedJobs section.
         /// </summary>
         private void RefreshCompletedJobs() {
             lock (CompletedJobList) {
                 CompletedJobList.Clear();
-                string[] joblist = StatusFile.GetEntryNames("Joblist");
+                string[] joblist = StatusFile.GetEntryNames("CompletedJobs");
                 foreach (string thisKey in joblist) {
-                    string thisJobFilename = (string)StatusFile.GetEntryValue("JobList", thisKey);
+                    string thisJobFilename = (string)StatusFile.GetEntryValue("CompletedJobs", thisKey);
                     PrimeraSDK3JobStatus thisJob = new PrimeraSDK3JobStatus(thisKey, thisJobFilename, StatusFilename);
                     thisJob.InitializeFile();
                     thisJob.Refresh();

@@ -194,7 +194,7 @@ namespace Lanbero.RobotDevice.Primera.SDK3_25
 
         /// <summary>
         /// Rebuilds CompletedJobList under its own lock with the same per-entry steps as
-        /// RefreshActiveJobs, reading the Joblist section.
+        /// RefreshActiveJobs, reading the CompletedJobs section.
         /// </summary>
         private void RefreshCompletedJobs()
         {
@@ -211,12 +211,12 @@ namespace Lanbero.RobotDevice.Primera.SDK3_25
             lock (CompletedJobList)
             {
                 CompletedJobList.Clear();
-                theCompletedJobSection = StatusFile.GetEntryNames("Joblist");
+                theCompletedJobSection = StatusFile.GetEntryNames("CompletedJobs");
 
                 foreach (var JobName in theCompletedJobSection)
                 {
 
-                    theCompletedJobValue = (string)StatusFile.GetEntryValue("JobList", JobName);
+                    theCompletedJobValue = (string)StatusFile.GetEntryValue("CompletedJobs", JobName);
                     theCompletedJob = new PrimeraSDK3JobStatus(JobName, theCompletedJobValue, this.StatusFilename);
                     theCompletedJob.InitializeFile();
                     theCompletedJob.Refresh();

@@ -230,7 +230,7 @@ namespace Lanbero.RobotDevice.Primera.SDK3_26
         }
 
         /// <summary>
-        /// Rebuilds CompletedJobList the same way, one job status per entry of the Joblist section.
+        /// Rebuilds CompletedJobList the same way, one job status per entry of the CompletedJobs section.
         /// </summary>
         private void RefreshCompletedJobs()
         {
@@ -241,11 +241,11 @@ namespace Lanbero.RobotDevice.Primera.SDK3_26
             lock (CompletedJobList)
             {
                 CompletedJobList.Clear();
-                All = StatusFile.GetEntryNames("Joblist");
+                All = StatusFile.GetEntryNames("CompletedJobs");
 
                 foreach (String entryName in All)
                 {
-                    thisLine = (string)StatusFile.GetEntryValue("JobList", entryName);
+                    thisLine = (string)StatusFile.GetEntryValue("CompletedJobs", entryName);
                     thisJob = new PrimeraSDK3JobStatus(entryName, thisLine, StatusFilename);
                     thisJob.InitializeFile();
                     thisJob.Refresh();
