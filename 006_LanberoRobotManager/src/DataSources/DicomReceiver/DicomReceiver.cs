@@ -234,10 +234,11 @@ namespace Lanbero.RobotManager.DataSources.DicomReceiver
 					Logger.DebugFormat("Data of Patient {0} - Specific Charset Info (0008,0005) is missing - using Fallback '{1}'", currentPatient, FallbackSpecificCharacterSet);
 				}
 
+				DicomAttribute pixelData = null;
 				try
 				{
 					// Temporarily remove the pixel data
-					DicomAttribute pixelData = message.DataSet.GetAttribute(DicomTags.PixelData);
+					pixelData = message.DataSet.GetAttribute(DicomTags.PixelData);
 					message.DataSet[DicomTags.PixelData] = null;
 
 					MemoryStream ms = new MemoryStream();
@@ -258,6 +259,11 @@ namespace Lanbero.RobotManager.DataSources.DicomReceiver
 				catch (Exception e)
 				{
 					Logger.ErrorFormat("Failed to apply Fallback Specific Charset: {0}", e.Message);
+					// The instance is stored from the message, so its pixel data goes back too.
+					if (pixelData != null)
+					{
+						message.DataSet[DicomTags.PixelData] = pixelData;
+					}
 					StoreAttributes = message.DataSet;
 				}
 			}
