@@ -99,8 +99,8 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
 
         /// <summary>
         /// Marks only the entity behind the current item as selected and clears the rest. Flags are
-        /// assigned only where they differ, so unchanged devices are not touched. A null current
-        /// item leaves every flag as it is.
+        /// assigned only where they differ, so unchanged devices are not touched, and the selected
+        /// device's image is announced. A null current item leaves every flag as it is.
         /// </summary>
         private void DevicesViewCurrentChanged(object sender, EventArgs e)
         {
@@ -119,6 +119,7 @@ namespace Lanbero.RobotManager.WebGUI.ViewModels
                     device.IsSelected = isSelectedDevice;
                 }
             }
+            OnPropertyChanged("SelectedDeviceImage");
         }
         
         protected override void OnBeforeRefresh(ref bool cancelRequest)
