@@ -49,9 +49,9 @@ namespace Lanbero.LabelEditor.View
                 return "de";
             }
 
-            // An unchecked button or an unknown parameter gives null, so unchecking the "en"
-            // button yields null rather than "de".
-            return null;
+            // An unchecked button or an unknown parameter writes nothing back, so the button that
+            // is unchecked when the other one is chosen leaves the chosen language in place.
+            return Binding.DoNothing;
         }
     }
 }
