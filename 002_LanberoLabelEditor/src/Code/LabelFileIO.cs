@@ -320,9 +320,13 @@ namespace Lanbero.LabelEditor.Code
                             // Finds the application field with the same PropertyName as the stored
                             // one, marks it as used, and puts it on the item in place of the
                             // deserialized copy, so the item and the field list share one object.
+                            // A field the application does not list keeps the deserialized copy.
                             var field = fields.Where(i => i.PropertyName == (item as DynamicTextLabelViewmodel).PropertyType.PropertyName).FirstOrDefault();
-                            field.IsUsed = true;
-                            (item as DynamicTextLabelViewmodel).PropertyType = field;
+                            if (field != null)
+                            {
+                                field.IsUsed = true;
+                                (item as DynamicTextLabelViewmodel).PropertyType = field;
+                            }
                         }
                     }
 
@@ -333,8 +337,11 @@ namespace Lanbero.LabelEditor.Code
                             // Same linking as for dynamic text: the table is matched by
                             // PropertyName, flagged IsUsed and assigned to the item.
                             var table = tables.Where(i => i.PropertyName == (item as DynamicTableViewmodel).PropertyType.PropertyName).FirstOrDefault();
-                            table.IsUsed = true;
-                            (item as DynamicTableViewmodel).PropertyType = table;
+                            if (table != null)
+                            {
+                                table.IsUsed = true;
+                                (item as DynamicTableViewmodel).PropertyType = table;
+                            }
                         }
                     }
 
@@ -501,8 +508,8 @@ namespace Lanbero.LabelEditor.Code
                     labelFileObject.SetLabelFileVersion(fileversion);
 
                     Logger.Debug(string.Format("Reading label objects for designer canvas from XML-package-document."));
-                    // GetPart throws when the element part is absent; the outer catch then returns
-                    // an object that has a size but no elements.
+                    // GetPart throws when the element part is absent; the outer catch then passes
+                    // the error on.
                     PackagePart documentPart = package.GetPart(new Uri("/" + PackagePartXMLFilename, UriKind.Relative));
                     try
                     {
@@ -518,6 +525,9 @@ namespace Lanbero.LabelEditor.Code
                         Logger.Debug(string.Format("Trying to convert eventually appearing ViewModel strings to 'Viewmodel'."));
                         try
                         {
+                            // Items the first attempt added before it failed are read again below.
+                            labelFileObject.ViewmodelList.Clear();
+
                             //mit StreamReader die Datei einlesen
                             StreamReader sr = new StreamReader(documentPart.GetStream());
                             // Reads the raw part text; replacing every ViewModel with Viewmodel
@@ -546,6 +556,7 @@ namespace Lanbero.LabelEditor.Code
                         catch
                         {
                             Logger.Error(string.Format("There was an error converting appearing 'ViewModel' strings to 'Viewmodel'."));
+                            throw;
                         }
                     }
 
@@ -555,9 +566,10 @@ namespace Lanbero.LabelEditor.Code
                 }
                 catch (Exception ex)
                 {
-                    // Errors are only logged, so the caller receives null or a partly filled
-                    // object rather than an exception.
+                    // The error is logged and passed on, so the caller gets no empty or partly
+                    // filled label.
                     Logger.Error(string.Format("Failed to open label template file - {0}", ex.Message));
+                    throw;
                 }
             }
 
@@ -745,8 +757,8 @@ namespace Lanbero.LabelEditor.Code
         {
             bool saved = false;
 
-            // A new path creates the file; an existing path deletes the file first and then
-            // creates it again.
+            // A new path creates the file; for an existing path the package is written beside
+            // the file and replaces it only when it was saved.
             if (!System.IO.File.Exists(labelFileObject.Filename))
             {
                 #region Create new file
@@ -773,15 +785,21 @@ namespace Lanbero.LabelEditor.Code
 
                 try
                 {
-                    Logger.Info(string.Format("Trying to delete old label template file first: {0}", labelFileObject.Filename));
+                    Logger.Info(string.Format("Trying to replace old label template file: {0}", labelFileObject.Filename));
 
-                    // The old file is deleted before the new one is written, so if creating the
-                    // new file then fails, neither version remains on disk.
-                    System.IO.File.Delete(labelFileObject.Filename);
-
-                    Logger.Info(string.Format("Old label template file deleted: {0}", labelFileObject.Filename));
-
-                    saved = Save(File.Create(labelFileObject.Filename), labelFileObject);
+                    // The old file stays until the new package is complete, so a save that fails
+                    // leaves the old version on disk.
+                    string newFilename = labelFileObject.Filename + ".new";
+                    saved = Save(File.Create(newFilename), labelFileObject);
+                    if (saved)
+                    {
+                        System.IO.File.Replace(newFilename, labelFileObject.Filename, null);
+                        Logger.Info(string.Format("Old label template file replaced: {0}", labelFileObject.Filename));
+                    }
+                    else
+                    {
+                        System.IO.File.Delete(newFilename);
+                    }
                 }
                 catch (Exception ex)
                 {
